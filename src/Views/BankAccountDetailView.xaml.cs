@@ -1,0 +1,19 @@
+using System.Windows;
+using FakturaMVVM.ViewModels;
+using FakturaMVVM.Models;
+
+namespace FakturaMVVM.Views
+{
+    /// <summary>
+    /// Interaction logic for BankAccountDetailView.xaml
+    /// </summary>
+    public partial class BankAccountDetailView : Window
+    {
+        public BankAccountDetailView()
+        {
+            // Loads the layout and bindings from BankAccountDetailView.xaml; no data context is
+            // set here, so the caller must supply one.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System.Windows;
+using System.Windows.Documents;
+using FakturaMVVM.Views.Interfaces;
+
+namespace FakturaMVVM.Views
+{
+    /// <summary>
+    /// Interaction logic for InvoiceView.xaml
+    /// </summary>
+    public partial class InvoiceView : Window, IFlowDocument
+    {
+        /// <summary>
+        /// Exposes the XAML-declared FD, which is null before InitializeComponent runs.
+        /// </summary>
+        public FlowDocument FlowDocument { get { return FD; } }
+
+        /// <summary>
+        /// Lets callers holding IFlowDocument reach the window itself.
+        /// </summary>
+        public Window View
+        {
+            get { return this; }
+        }
+
+        public InvoiceView()
+        {
+            InitializeComponent();
+        }
+
+    }
+}
