@@ -26,7 +26,7 @@ namespace FakturaMVVM.Models
         {
             // Building the path touches FakturaModel.CompanyData, which may load company data
             // first.
-            path = Path.Combine(FakturaModel.CompanyData.CompanyPath, Settings.Default.DocumentItemsFileName);
+            path = Path.Combine(FakturaModel.CompanyData.CompanyPath, Properties.Settings.Default.DocumentItemsFileName);
 
             if (!File.Exists(path))
             {

@@ -1,4 +1,4 @@
-using FakturaMVVM.Converters.Common;
+using static FakturaMVVM.Converters.Common;
 using FakturaMVVM.Models.Components;
 using FakturaMVVM.Properties;
 using System;
@@ -30,7 +30,7 @@ namespace FakturaMVVM.Models
         {
             // CompanyData is itself created lazily, so this constructor also triggers loading of
             // company 1 through FakturaModel.CompanyData.
-            path = Path.Combine(FakturaModel.CompanyData.CompanyPath, Settings.Default.DocumentsFileName);
+            path = Path.Combine(FakturaModel.CompanyData.CompanyPath, Properties.Settings.Default.DocumentsFileName);
 
             if (!File.Exists(path))
             {

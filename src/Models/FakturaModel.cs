@@ -144,7 +144,7 @@ namespace FakturaMVVM.Models
             /// The obj argument is ignored. The returned value is a new instance read from the
             /// file.
             /// </summary>
-            public static T Deserialize<T>(string path, object obj)
+            public static T Deserialize<T>(string path, object obj = null)
             {
                 XmlSerializer d = new XmlSerializer(typeof(T));
 

@@ -1,4 +1,3 @@
-using FakturaModel;
 using FakturaMVVM.Properties;
 using System;
 using System.Collections.Generic;
@@ -29,7 +28,7 @@ namespace FakturaMVVM.Models
         /// </summary>
         static ProductsXML()
         {
-            path = Path.Combine(CompanyData.CompanyPath, FakturaMVVM.Properties.Settings.Default.ProductsFileName);
+            path = Path.Combine(FakturaModel.CompanyData.CompanyPath, FakturaMVVM.Properties.Settings.Default.ProductsFileName);
             // A missing file is created with an empty Products root and saved before loading, so
             // the load below always finds a file.
             if (!File.Exists(path))

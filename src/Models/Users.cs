@@ -1,4 +1,4 @@
-using FakturaModel;
+using static FakturaMVVM.Models.FakturaModel;
 using FakturaMVVM.Properties;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;

@@ -3,7 +3,7 @@ using FakturaMVVM.Models;
 using FakturaMVVM.Models.Components;
 using FakturaMVVM.Properties;
 using FakturaMVVM.ViewModels;
-using FakturaSettings;
+using static FakturaMVVM.FakturaSettings;
 using Microsoft.Win32;
 using PdfSharp.Xps;
 using System;
@@ -226,6 +226,11 @@ namespace FakturaMVVM.PrintComponents
             return document.GetFlowDocument(iFlowDocument);
         }
 
+        public FlowDocument GetDisplayFlowDocument()
+        {
+            return GetPrintFlowDocument();
+        }
+
         // interface IPrintTemplate
         public IPrintFlowDocument GetIPrintFlowDocument(Document document)
         {
@@ -290,6 +295,11 @@ namespace FakturaMVVM.PrintComponents
         public FlowDocument GetPrintFlowDocument()
         {
             return document.GetFlowDocument(iFlowDocument);
+        }
+
+        public FlowDocument GetDisplayFlowDocument()
+        {
+            return GetPrintFlowDocument();
         }
 
         // interface IPrintTemplate

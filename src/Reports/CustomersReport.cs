@@ -1,6 +1,5 @@
 using FakturaMVVM.PrintComponents;
 using FakturaMVVM.Properties;
-using FakturaMVVM.Reports.MonthlyIncome;
 using FakturaMVVM.ViewModels;
 using FakturaMVVM.Views;
 using System;
@@ -65,14 +64,14 @@ namespace FakturaMVVM.Reports
         /// Returns one row per customer name for the given month. An empty list gives a month table
         /// with a header and a footer but no body rows.
         /// </summary>
-        private IList<ReportBase.DetailItem> GetDetailItems(int year, int month)
+        private IList<DetailItem> GetDetailItems(int year, int month)
         {
             // Applies the same corrected-invoice filter as the monthly query, so the customer rows
             // of a month add up to that month's subtotal row.
             return BaseQuerry
             .Where(c => !correctedIDs.Contains(c.ID) && c.IssueDate.Year == year && c.IssueDate.Month == month)
             .GroupBy(c => new { c.CustomerName })
-          .Select(g => new ReportBase.DetailItem
+          .Select(g => new DetailItem
           {
               CustomerName = g.Key.CustomerName,
               InvoicesCount = g.Select(s => s.ID).Distinct().Count(),

@@ -8,7 +8,6 @@ using FakturaMVVM.PrintComponents;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
-using FakturaMVVM.Model;
 
 namespace FakturaMVVM.Reports
 {

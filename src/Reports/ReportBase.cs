@@ -1,4 +1,4 @@
-using FakturaMVVM.Converters.Common;
+using static FakturaMVVM.Converters.Common;
 using FakturaMVVM.Core;
 using FakturaMVVM.Models;
 using FakturaMVVM.ViewModels;
@@ -78,7 +78,7 @@ namespace FakturaMVVM.Reports
                             join t in FakturaModel.Current.DocumentItems.DocumentItemXML.Root.Elements("DocumentItem") on d.Element("ID").Value equals t.Element("DocumentID").Value
                             join p in FakturaModel.Current.Products.ProductXML.Root.Elements("Product") on t.Element("ProductID").Value equals p.Element("ID").Value
                             join c in FakturaModel.Current.Contractors.ContractorXml.Root.Elements("Contractor") on d.Element("ContractorID").Value equals c.Element("ID").Value
-                            where int.Parse(d.Element("TypeID").Value) != (int)DocumentType.Offer &&
+                            where int.Parse(d.Element("TypeID").Value) != (int)DocumentTypes.Proforma &&
                             (filter.DateFrom.HasValue == false || d.Element("IssueDate").Value.CompareTo(filter.DateFrom.Value.ToString("yyyy-MM-dd")) >= 0) &&
                                 (filter.DateTo.HasValue == false || d.Element("IssueDate").Value.CompareTo(filter.DateTo.Value.ToString("yyyy-MM-dd")) <= 0)
                             select new BaseQuerryItem
@@ -101,7 +101,7 @@ namespace FakturaMVVM.Reports
                 // Running ToArray enumerates the whole query once to collect the parents of
                 // corrections; the caller's own enumeration then parses the XML a second time.
                 // correctedIDs is only filled after this getter has been read.
-                correctedIDs = (from s in query where s.TypeID == (int)DocumentType.Correction && s.ParentID != default(int?) select s.ParentID.Value).ToArray();
+                correctedIDs = (from s in query where s.TypeID == (int)DocumentTypes.Correction && s.ParentID != default(int?) select s.ParentID.Value).ToArray();
 
                 return query;
 

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using FakturaMVVM.Core;
 using FakturaMVVM.Models;
 using FakturaMVVM.Properties;
-using FakturaMVVM.Utils.Commands;
 using System.Windows.Interactivity;
 using Microsoft.Win32;
 

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using FakturaMVVM.Core;
 using FakturaMVVM.Models;
 using FakturaMVVM.Properties;
-using FakturaMVVM.Utils.Commands;
 using FakturaMVVM.Views;
 using System.Windows.Controls;
 using System.Windows.Data;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using FakturaMVVM.Core;
 using FakturaMVVM.Properties;
-using FakturaMVVM.Models.Sql;
 using FakturaMVVM.Models;
 
 namespace FakturaMVVM.ViewModels
@@ -203,7 +202,7 @@ namespace FakturaMVVM.ViewModels
                           FakturaModel.CompanyData.Email = this.Email == null ? string.Empty : this.Email;
                           FakturaModel.CompanyData.WWW = this.WWW == null ? string.Empty : this.WWW;
 
-                          ((arg as Window).DialogResult = true);
+                          (arg as Window).DialogResult = true;
                           (arg as Window).Close();
                       },
                       arg => !this.HasErrors);

@@ -7,7 +7,6 @@ using FakturaMVVM.Core;
 using FakturaMVVM.Properties;
 using FakturaMVVM.Models;
 using FakturaMVVM.Views;
-using FakturaMVVM.Models.Sql;
 
 namespace FakturaMVVM.ViewModels
 {

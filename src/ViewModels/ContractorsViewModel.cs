@@ -10,7 +10,6 @@ using FakturaMVVM.Properties;
 using FakturaMVVM.Models;
 using FakturaMVVM.Views;
 using FakturaMVVM.Core;
-using FakturaMVVM.Export;
 
 namespace FakturaMVVM.ViewModels
 {

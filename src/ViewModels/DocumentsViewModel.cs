@@ -304,11 +304,11 @@ namespace FakturaMVVM.ViewModels
                                 // by the SaveChanges calls below, documents before items.
                                 FakturaModel.Current.Documents.Update(CurrentDocument, false);
 
-                                // Items in any other state are left as they are, so only New and
+                                // Items in any other state are left as they are, so only Added and
                                 // Changed rows hit the store.
                                 foreach (var item in detailModel.DocumentItems)
                                 {
-                                    if (item.State == DocumentItemViewModel.DocumentItemState.New)
+                                    if (item.State == DocumentItemViewModel.DocumentItemState.Added)
                                     {
                                         FakturaModel.Current.DocumentItems.Add(item);
                                         continue;

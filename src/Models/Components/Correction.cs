@@ -3,12 +3,10 @@ using FakturaMVVM.Views.Interfaces;
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
-using FakturaModel;
 using System.Windows.Documents;
 using FakturaMVVM.Models.Settings;
 using System.Windows;
 using FakturaMVVM.Properties;
-using FakturaMVVM.Repository;
 
 namespace FakturaMVVM.Models.Components
 {

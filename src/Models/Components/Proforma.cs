@@ -1,6 +1,6 @@
 using FakturaMVVM.Properties;
 using FakturaMVVM.Utils;
-using FakturaSettings;
+using static FakturaMVVM.FakturaSettings;
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
