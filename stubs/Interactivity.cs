@@ -166,10 +166,12 @@ namespace System.Windows.Interactivity
     /// </summary>
     public static class Interaction
     {
-        public static readonly DependencyProperty BehaviorsProperty =
+        // Registered under other names than the accessors', so that XAML goes through
+        // GetBehaviors / GetTriggers, which make the collection.
+        static readonly DependencyProperty BehaviorsProperty =
             DependencyProperty.RegisterAttached("ShadowBehaviors", typeof(BehaviorCollection), typeof(Interaction));
 
-        public static readonly DependencyProperty TriggersProperty =
+        static readonly DependencyProperty TriggersProperty =
             DependencyProperty.RegisterAttached("ShadowTriggers", typeof(TriggerCollection), typeof(Interaction));
 
         public static BehaviorCollection GetBehaviors(DependencyObject obj)
