@@ -125,7 +125,7 @@ namespace FakturaMVVM.Reports
                 TableRow row = new TableRow() {
                     FontSize = 14, FontWeight = FontWeights.DemiBold };
 
-                row.Cells.Add(new TableCell(new Paragraph(new Run(InvoiceRes.NameOfService))) {   FontWeight=FontWeights.DemiBold });
+                row.Cells.Add(new TableCell(new Paragraph(new Run(Res.Customer))) {   FontWeight=FontWeights.DemiBold });
                 row.Cells.Add(new TableCell(new Paragraph(new Run(Res.Invoices))));
                 row.Cells.Add(new TableCell(new Paragraph(new Run(Res.SubTotal))));
                 row.Cells.Add(new TableCell(new Paragraph(new Run(Res.TaxAmount))));

@@ -74,14 +74,14 @@ namespace FakturaMVVM.Reports
         private FlowDocument CreateFlowReport(FlowDocument fd)
         {
             fd.Blocks.Add(new Paragraph(new Run(Properties.Resources.Monthly)) { FontSize = 16 });
-            Table table = new Table() { TextAlignment = System.Windows.TextAlignment.Center, CellSpacing = 0 };
             
-            // All years share one table. Each year adds its own header row group, its month rows
-            // and a totals row group, in that order.
+            // Each year gets its heading and then its own table: a header row group, its month
+            // rows and a totals row group, in that order.
             foreach (var item in ReportItems)
             {
                 Paragraph partyHeader = new Paragraph(new Run(String.Format("{0} {1}", Properties.Resources.Year, item.RowName))) { FontFamily = new FontFamily("Thaoma"), FontWeight = FontWeights.Bold, FontSize = 16};
                 fd.Blocks.Add(partyHeader);
+                Table table = new Table() { TextAlignment = System.Windows.TextAlignment.Center, CellSpacing = 0 };
                 
 
                 TableRowGroup tableRowGroup = new TableRowGroup() { Background = Brushes.WhiteSmoke, FontWeight = FontWeights.Bold };
@@ -131,9 +131,9 @@ namespace FakturaMVVM.Reports
                 }
                 tableTotals.Rows.Add(totalTableRow);
                 table.RowGroups.Add(tableTotals);
+                fd.Blocks.Add(table);
             }
 
-            fd.Blocks.Add(table);
             return fd;
         }
 

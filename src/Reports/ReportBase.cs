@@ -79,8 +79,8 @@ namespace FakturaMVVM.Reports
                             join p in FakturaModel.Current.Products.ProductXML.Root.Elements("Product") on t.Element("ProductID").Value equals p.Element("ID").Value
                             join c in FakturaModel.Current.Contractors.ContractorXml.Root.Elements("Contractor") on d.Element("ContractorID").Value equals c.Element("ID").Value
                             where int.Parse(d.Element("TypeID").Value) != (int)DocumentTypes.Proforma &&
-                            (filter.DateFrom.HasValue == false || d.Element("IssueDate").Value.CompareTo(filter.DateFrom.Value.ToString("yyyy-MM-dd")) >= 0) &&
-                                (filter.DateTo.HasValue == false || d.Element("IssueDate").Value.CompareTo(filter.DateTo.Value.ToString("yyyy-MM-dd")) <= 0)
+                            (filter.DateFrom.HasValue == false || DateTime.Parse(d.Element("IssueDate").Value) >= filter.DateFrom.Value.Date) &&
+                                (filter.DateTo.HasValue == false || DateTime.Parse(d.Element("IssueDate").Value) <= filter.DateTo.Value.Date)
                             select new BaseQuerryItem
                             {
                                 // Every element read here must exist, or .Value throws when the
