@@ -55,16 +55,14 @@ namespace FakturaMVVM.Models.Components
         /// </summary>
         public override string GetNextDocumentNumberYear(DateTime date, bool invert)
         {
-            // Normal form ends with year/N; the inverted form starts with year/.
-            Regex regex = new Regex(string.Format("{0}", date.Year + @"/\d{1,2}$"));
-            Regex regexInvert = new Regex(string.Format("{0}", @"^" + date.Year + @"/\d{1,2}"));
+            // Normal form ends with year/N; the inverted form is N/year/.
+            Regex regex = new Regex(string.Format("{0}", date.Year + @"/\d+$"));
+            Regex regexInvert = new Regex(string.Format("{0}", @"^\d+/" + date.Year + @"/"));
             string newDocumentNumber;
 
-            // IssueDate is compared as a short date string, so the ordering follows the string
-            // text.
             var dates = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")
                 .Where(c => c.Element("TypeID").Value == 2.ToString()
-                && c.Element("IssueDate").Value.CompareTo(date.ToShortDateString()) <= 0
+                && DateTime.Parse(c.Element("IssueDate").Value) <= date
                 && (regex.IsMatch(c.Element("Number").Value) ||
                     regexInvert.IsMatch(c.Element("Number").Value)))
                 .Select(c => new
@@ -95,17 +93,17 @@ namespace FakturaMVVM.Models.Components
         public override string GetDocumentNumberMonthYear(DateTime date, bool invert)
         {
             Regex regex = new Regex(string.Format("{0}", @"\b" + date.Year + @"/" + date.Month + @"/"));
-            Regex regexInvert = new Regex(string.Format("{0}", @"\b" + date.Month + @"/" + date.Year));
+            Regex regexInvert = new Regex(string.Format("{0}", @"\b" + date.Month + @"/" + date.Year + "$"));
             string newDocumentNumber;
 
             var dates = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")
                 .Where(c => c.Element("TypeID").Value == 2.ToString()
-                && c.Element("IssueDate").Value.CompareTo(date.ToShortDateString()) <= 0
+                && DateTime.Parse(c.Element("IssueDate").Value) <= date
                 && (regex.IsMatch(c.Element("Number").Value) ||
                     regexInvert.IsMatch(c.Element("Number").Value)))
                 .Select(c => new
                 {
-                    Number = regex.IsMatch(c.Element("Number").Value) ? c.Element("Number").Value : reverseMonthYearFormat(c.Element("Number").Value)
+                    Number = regex.IsMatch(c.Element("Number").Value) ? c.Element("Number").Value : convertBackMonthYearFormat(c.Element("Number").Value)
                 })
                 .OrderByDescending(s => numberOrder(s.Number)).ToList();
 
@@ -136,12 +134,12 @@ namespace FakturaMVVM.Models.Components
         }
 
         /// <summary>
-        /// Moves the first segment to the end: C/2024/5 becomes 2024/5/C and back again.
+        /// Swaps the first and last segments: C/2024/5 becomes 5/2024/C and back again.
         /// </summary>
         string reverseYearFormat(string s)
         {
             string[] numbers = s.Split(new char[] { '/' });
-            return string.Format("{0}/{1}/{2}", numbers[1], numbers[2], numbers[0]);
+            return string.Format("{0}/{1}/{2}", numbers[2], numbers[1], numbers[0]);
         }
 
         /// <summary>
@@ -151,6 +149,15 @@ namespace FakturaMVVM.Models.Components
         {
             string[] numbers = s.Split(new char[] { '/' });
             return string.Format("{0}/{1}/{2}/{3}", numbers[3], numbers[0], numbers[2], numbers[1]);
+        }
+
+        /// <summary>
+        /// The inverse of reverseMonthYearFormat: 5/C/3/2024 becomes C/2024/3/5.
+        /// </summary>
+        string convertBackMonthYearFormat(string s)
+        {
+            string[] numbers = s.Split(new char[] { '/' });
+            return string.Format("{0}/{1}/{2}/{3}", numbers[1], numbers[3], numbers[2], numbers[0]);
         }
     }
 }

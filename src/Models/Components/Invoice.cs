@@ -75,11 +75,9 @@ namespace FakturaMVVM.Models.Components
             Regex regexInvert = new Regex($"^\\d+/{date.Year}");
             string number;
 
-            // IssueDate is compared as text against the short date string, so the result depends
-            // on how dates are written in the XML.
             var numbers = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")
                 .Where(c => c.Element("TypeID").Value == ((int)DocumentTypes.Invoice).ToString()
-                    && c.Element("IssueDate").Value.CompareTo(date.ToShortDateString()) <= 0
+                    && DateTime.Parse(c.Element("IssueDate").Value) <= date
                     && (regex.IsMatch(c.Element("Number").Value) || regexInvert.IsMatch(c.Element("Number").Value)))
                 .Select(c => new
                 {
@@ -122,12 +120,12 @@ namespace FakturaMVVM.Models.Components
             // The month is written without a leading zero, so stored numbers like "2024/03/5" do
             // not match.
             Regex regex = new Regex($"^{date.Year}/{date.Month}/\\d{{1,2}}");
-            Regex regexInvert = new Regex($"^\\d{{1,2}}/{date.Month}/{date.Year}");
+            Regex regexInvert = new Regex($"^\\d+/{date.Month}/{date.Year}");
             string number;
 
             var numbers = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")
                 .Where(c => c.Element("TypeID").Value == ((int)DocumentTypes.Invoice).ToString()
-                    && c.Element("IssueDate").Value.CompareTo(date.ToShortDateString()) <= 0
+                    && DateTime.Parse(c.Element("IssueDate").Value) <= date
                     && (regex.IsMatch(c.Element("Number").Value) || regexInvert.IsMatch(c.Element("Number").Value)))
                 .Select(c => new
                 {

@@ -70,20 +70,19 @@ namespace FakturaMVVM.Models.Components
             // \b before the slash requires a word character right before the year, meaning a
             // non-empty prefix.
             Regex regex = new Regex($"\\b/{date.Year}/\\d+$");
-            // Matches numbers in the "year/seq/prefix" layout, which convertBackYearFormat
-            // restores.
-            Regex regexInvert = new Regex($"^{date.Year}/\\d+/");
+            // Matches numbers in the "seq/year/prefix" layout, which reverseYearFormat restores.
+            Regex regexInvert = new Regex($"^\\d+/{date.Year}/");
             string number;
 
             var numbers = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")
                 .Where(c => c.Element("TypeID").Value == ((int)DocumentTypes.Proforma).ToString()
-                    && c.Element("IssueDate").Value.CompareTo(date.ToShortDateString()) <= 0
+                    && DateTime.Parse(c.Element("IssueDate").Value) <= date
                     && (regex.IsMatch(c.Element("Number").Value) || regexInvert.IsMatch(c.Element("Number").Value)))
                 .Select(c => new
                 {
                     Number = regex.IsMatch(c.Element("Number").Value)
                         ? c.Element("Number").Value
-                        : convertBackYearFormat(c.Element("Number").Value)
+                        : reverseYearFormat(c.Element("Number").Value)
                 })
                 .OrderByDescending(s => int.Parse(s.Number.Substring(s.Number.LastIndexOf('/') + 1)))
                 .ToList();
@@ -126,7 +125,7 @@ namespace FakturaMVVM.Models.Components
 
             var numbers = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")
                 .Where(c => c.Element("TypeID").Value == ((int)DocumentTypes.Proforma).ToString()
-                    && c.Element("IssueDate").Value.CompareTo(date.ToShortDateString()) <= 0
+                    && DateTime.Parse(c.Element("IssueDate").Value) <= date
                     && (regex.IsMatch(c.Element("Number").Value) || regexInvert.IsMatch(c.Element("Number").Value)))
                 .Select(c => new
                 {
@@ -166,16 +165,6 @@ namespace FakturaMVVM.Models.Components
             string[] parts = s.Split('/');
             Console.WriteLine($"{parts[2]}/{parts[1]}/{parts[0]}");
             return $"{parts[2]}/{parts[1]}/{parts[0]}";
-        }
-
-        /// <summary>
-        /// Maps "year/seq/prefix" to "prefix/year/seq". For example, "2024/5/P" becomes "P/2024/5".
-        /// </summary>
-        private string convertBackYearFormat(string s)
-        {
-            string[] parts = s.Split('/');
-            Console.WriteLine($"{parts[2]}/{parts[0]}/{parts[1]}");
-            return $"{parts[2]}/{parts[0]}/{parts[1]}";
         }
 
         /// <summary>
