@@ -176,6 +176,24 @@ namespace FakturaMVVM.ViewModels
             }
         }
 
+        private bool? m_displayPlaceOfIssue;
+        public bool DisplayPlaceOfIssue
+        {
+            get
+            {
+                if (!m_displayPlaceOfIssue.HasValue)
+                {
+                    m_displayPlaceOfIssue = FakturaSettings.DocumentSettings.DisplayPlaceOfIssue;
+                }
+                return m_displayPlaceOfIssue.Value;
+            }
+            set
+            {
+                m_displayPlaceOfIssue = value;
+                OnPropertyChanged(@"DisplayPlaceOfIssue");
+            }
+        }
+
         private string otherPlaceName;
         public string OtherPlaceName
         {
@@ -294,6 +312,7 @@ namespace FakturaMVVM.ViewModels
                         FakturaSettings.DocumentSettings.DisplaySpecialText = DisplaySpecialText;
                         FakturaSettings.DocumentSettings.DisplayUnits = DisplayUnits;
                         FakturaSettings.DocumentSettings.DisplayWWW = DisplayWWW;
+                        FakturaSettings.DocumentSettings.DisplayPlaceOfIssue = DisplayPlaceOfIssue;
                         FakturaSettings.DocumentSettings.OtherPlaceName = OtherPlaceName;
                         FakturaSettings.DocumentSettings.PlaceFromCompany = PlaceFromCompany;
                         FakturaSettings.DocumentSettings.DisplayCountry = DisplayCountry;

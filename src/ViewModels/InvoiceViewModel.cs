@@ -237,6 +237,7 @@ namespace FakturaMVVM.ViewModels
             Contractor = FakturaModel.Current.Contractors.Load(document.ContractorID).Single();
             ProductItems = document.LoadDocumentItemsCollection().ToList();
             SpecialText = FakturaSettings.DocumentSettings.SpecialText;
+            PlaceOfIssue = FakturaSettings.DocumentSettings.PlaceFromCompany ? FakturaModel.CompanyData.City : FakturaSettings.DocumentSettings.OtherPlaceName;
 
             if (Document.PaymentType == 2)
             {

@@ -127,9 +127,7 @@ namespace FakturaMVVM.ViewModels
             set
             {
                 selectedPrinter = value;
-                // Raises "SelectedPrinter", not the property's own name, so bindings to
-                // SelectedPrinterName get no notification from this call.
-                OnPropertyChanged("SelectedPrinter");
+                OnPropertyChanged("SelectedPrinterName");
             }
         }
 

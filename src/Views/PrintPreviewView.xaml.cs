@@ -19,15 +19,18 @@ namespace FakturaMVVM.Views
         {
             PreviewD.Document = document;
         }
+    }
 
-        public class MyDocumentViewer : System.Windows.Controls.DocumentViewer
+    /// <summary>
+    /// Stands beside PrintPreviewView rather than inside it, so its XAML can name it.
+    /// </summary>
+    public class MyDocumentViewer : System.Windows.Controls.DocumentViewer
+    {
+        /// <summary>
+        /// The empty override makes the Print command do nothing in this viewer.
+        /// </summary>
+        protected override void OnPrintCommand()
         {
-            /// <summary>
-            /// The empty override makes the Print command do nothing in this viewer.
-            /// </summary>
-            protected override void OnPrintCommand()
-            {
-            }
         }
     }
 }
