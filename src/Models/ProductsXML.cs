@@ -105,14 +105,14 @@ namespace FakturaMVVM.Models
         }
 
         /// <summary>
-        /// Throws if the stored category ID does not match exactly one loaded category.
+        /// A category ID that no loaded category has (the category was deleted) gives no name.
         /// </summary>
         private string CategoryNameVersion(string element)
         {
             if (string.IsNullOrEmpty(element))
                 return null;
             var categoryID = int.Parse(element);
-            var categoryName = FakturaModel.Current.Categories.Load().Single(s => s.ID == categoryID).Name;
+            var categoryName = FakturaModel.Current.Categories.Load().SingleOrDefault(s => s.ID == categoryID)?.Name;
             return categoryName;
         }
 

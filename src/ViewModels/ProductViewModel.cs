@@ -71,7 +71,7 @@ namespace FakturaMVVM.ViewModels
         {
             get
             {
-                return new List<string>() { "Product", "Service" };
+                return new List<string>() { "Service", "Product" };
             }
         }
 
@@ -298,7 +298,7 @@ namespace FakturaMVVM.ViewModels
                     nameFilter = model.Name.IndexOf(ProductNameFilter, StringComparison.InvariantCultureIgnoreCase) >= 0;
                     if (!nameFilter)
                     {
-                        nameFilter = model.Index.IndexOf(ProductNameFilter, StringComparison.InvariantCultureIgnoreCase) >= 0;
+                        nameFilter = (model.Index ?? string.Empty).IndexOf(ProductNameFilter, StringComparison.InvariantCultureIgnoreCase) >= 0;
                     }
                 }
                 if (Type > -1)
