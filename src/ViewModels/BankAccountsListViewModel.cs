@@ -33,7 +33,16 @@ namespace FakturaMVVM.ViewModels
             get;
             set;
         }
-        public BankAccount CurrentBankAccount { get; set; }
+        private BankAccount currentBankAccount;
+        /// <summary>
+        /// Bound to the list's selected row. Tells the list when New makes the new account current,
+        /// so Edit and Delete act on the row that is shown selected.
+        /// </summary>
+        public BankAccount CurrentBankAccount
+        {
+            get { return currentBankAccount; }
+            set { currentBankAccount = value; OnPropertyChanged("CurrentBankAccount"); }
+        }
         /// <summary>
         /// Returns the company data's own collection, so Add and Remove below change it in place.
         /// </summary>

@@ -56,7 +56,7 @@ namespace FakturaMVVM.ViewModels
             set
             {
                 cultureInfo = value;
-                OnPropertyChanged("LanguageType");
+                OnPropertyChanged("SelectedLanguage");
             }
         }
         public string PaymentTerm

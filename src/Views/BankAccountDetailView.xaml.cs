@@ -11,8 +11,8 @@ namespace FakturaMVVM.Views
     {
         public BankAccountDetailView()
         {
-            // Loads the layout and bindings from BankAccountDetailView.xaml; no data context is
-            // set here, so the caller must supply one.
+            // Loads the layout and bindings from BankAccountDetailView.xaml, which creates the
+            // BankAccountDetailViewModel that the caller reads back as DataContext.
             InitializeComponent();
         }
     }

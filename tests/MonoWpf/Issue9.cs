@@ -1,0 +1,40 @@
+// Issue 9: the settings test hands SettingsViewModel.SaveCommand a window, which it closes; the
+// backup test runs Utils.Backup.Create, whose error path shows a message box.
+namespace System.Windows
+{
+    public class Window
+    {
+        public void Close()
+        {
+        }
+    }
+
+    public enum MessageBoxButton
+    {
+        OK = 0,
+        OKCancel = 1,
+        YesNoCancel = 3,
+        YesNo = 4
+    }
+
+    public enum MessageBoxResult
+    {
+        None = 0,
+        OK = 1,
+        Cancel = 2,
+        Yes = 6,
+        No = 7
+    }
+
+    /// <summary>
+    /// No one can answer here: the text goes to the error output and the box counts as dismissed.
+    /// </summary>
+    public static class MessageBox
+    {
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button)
+        {
+            Console.Error.WriteLine(caption + ": " + messageBoxText);
+            return MessageBoxResult.None;
+        }
+    }
+}
