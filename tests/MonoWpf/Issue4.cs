@@ -8,13 +8,6 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 
-namespace System.Windows
-{
-    public class Window
-    {
-    }
-}
-
 namespace System.Windows.Data
 {
     public class CollectionViewSource

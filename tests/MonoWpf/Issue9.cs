@@ -2,13 +2,6 @@
 // backup test runs Utils.Backup.Create, whose error path shows a message box.
 namespace System.Windows
 {
-    public class Window
-    {
-        public void Close()
-        {
-        }
-    }
-
     public enum MessageBoxButton
     {
         OK = 0,

@@ -6,3 +6,13 @@ namespace System.Windows.Documents
     {
     }
 }
+
+namespace System.Windows
+{
+    public class Window
+    {
+        public void Close()
+        {
+        }
+    }
+}
