@@ -41,6 +41,8 @@ namespace FakturaMVVM
                     UiServices.WaitCursor();
                     // Backup on exit happens only after a successful sign-in.
                     makeBackup = true;
+                    // The main window opens only here, once the start has succeeded.
+                    new MainView().Show();
                 }
                 else
                 {
@@ -83,9 +85,11 @@ namespace FakturaMVVM
             UserViewModel user = new UserViewModel();
             user.IsAdmin = true;
             user.CurrentUser.IsDefault = true;
-            UserView userView = new UserView { DataContext = user, WindowStartupLocation = WindowStartupLocation.CenterScreen };
-            userView.checkBoxAdmin.IsEnabled = false;
+            UserView userView = new UserView { WindowStartupLocation = WindowStartupLocation.CenterScreen };
+            // SaveCommand's CanExecute reads PasswordView, so it is handed in before DataContext.
             user.PasswordView = userView;
+            userView.DataContext = user;
+            userView.checkBoxAdmin.IsEnabled = false;
             userView.ShowDialog();
 
             if (userView.DialogResult.Value)

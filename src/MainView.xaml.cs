@@ -20,8 +20,8 @@ namespace FakturaMVVM
         }
 
         /// <summary>
-        /// Only forwards to the base class. With explicit shutdown mode, closing this window does
-        /// not end the app.
+        /// Only forwards to the base class. MainViewModel's static constructor has switched the
+        /// app to OnMainWindowClose, so closing this window ends the app.
         /// </summary>
         protected override void OnClosed(EventArgs e)
         {

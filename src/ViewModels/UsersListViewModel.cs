@@ -55,11 +55,12 @@ namespace FakturaMVVM.ViewModels
                     {
                         User user = param as User;
                         UserViewModel newUser = new UserViewModel(user);
-                        UserView userView = new UserView() { DataContext = newUser, Owner = mainView };
+                        UserView userView = new UserView() { Owner = mainView };
                         IPassword ipasswd = userView as IPassword;
                         ipasswd.Password = user.Password;
                         ipasswd.ConfirmPassword = user.Password;
                         newUser.PasswordView = ipasswd;
+                        userView.DataContext = newUser;
                         userView.ShowDialog();
 
                     }, param => param != null);
@@ -84,8 +85,9 @@ namespace FakturaMVVM.ViewModels
                     c_newUserCommand = new RelayCommand(param =>
                     {
                         UserViewModel newUser = new UserViewModel();
-                        UserView userView = new UserView() { DataContext = newUser, Owner = mainView };
+                        UserView userView = new UserView() { Owner = mainView };
                         newUser.PasswordView = userView;
+                        userView.DataContext = newUser;
                         userView.ShowDialog();
                         if (userView.DialogResult.Value)
                         {
