@@ -96,18 +96,12 @@ namespace FakturaMVVM.Tests
         [InlineData("en-US", DocumentTypes.Proforma, 3, "2038-03-05", "2038-03-10", "P/2038/3/2")]
         public void EarlierDocumentCountsWhateverTheDateText(string culture, DocumentTypes type, int format, string saved, string date, string expected)
         {
-            CultureInfo old = Thread.CurrentThread.CurrentCulture;
-            try
+            TestData.UnderCultureAlone(culture, () =>
             {
-                Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
                 DateTime savedDate = DateTime.Parse(saved, CultureInfo.InvariantCulture);
                 Save(type, Next(type, format, savedDate), savedDate);
                 Assert.Equal(expected, Next(type, format, DateTime.Parse(date, CultureInfo.InvariantCulture)));
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentCulture = old;
-            }
+            });
         }
 
         [Fact]

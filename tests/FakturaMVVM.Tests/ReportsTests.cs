@@ -193,26 +193,15 @@ namespace FakturaMVVM.Tests
         [Fact]
         public void DateRangeKeepsBothEndDaysUnderDayFirstCulture()
         {
-            var culture = Thread.CurrentThread.CurrentCulture;
-            XElement root = FakturaModel.Current.Documents.DocumentXML.Root;
-            var saved = root.Elements("Document").ToList();
-            saved.Remove();
-            try
+            TestData.UnderCultureAlone("pl-PL", () =>
             {
-                Thread.CurrentThread.CurrentCulture = new CultureInfo("pl-PL");
                 var days = new[] { new DateTime(2042, 1, 31), new DateTime(2042, 2, 1), new DateTime(2042, 2, 12), new DateTime(2042, 2, 28), new DateTime(2042, 3, 1) };
                 var ids = days.Select(d => Add(new Invoice(), alpha, d, false, (p23, 1, 10m, 12.3m)).ID).ToArray();
 
                 var report = new Report1ViewModel(new ReportsViewModel { DateFrom = new DateTime(2042, 2, 1), DateTo = new DateTime(2042, 2, 28) });
 
                 Assert.Equal(ids.Skip(1).Take(3), report.BaseQuerry.Select(r => r.ID));
-            }
-            finally
-            {
-                root.Elements("Document").Remove();
-                root.Add(saved);
-                Thread.CurrentThread.CurrentCulture = culture;
-            }
+            });
         }
     }
 }

@@ -1,5 +1,10 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
+using FakturaMVVM.Models;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -28,6 +33,30 @@ namespace FakturaMVVM.Tests
             if (!FakturaSettings.AppPath.StartsWith(Folder))
             {
                 throw new InvalidOperationException("The data folder is not the test run's own: " + FakturaSettings.AppPath);
+            }
+        }
+
+        /// <summary>
+        /// Runs a test under another culture with only its own documents in the store, since the
+        /// dates that other tests stored as text can't all be read under that culture. Afterwards
+        /// the store and the culture are as they were.
+        /// </summary>
+        public static void UnderCultureAlone(string culture, Action test)
+        {
+            CultureInfo old = Thread.CurrentThread.CurrentCulture;
+            var root = FakturaModel.Current.Documents.DocumentXML.Root;
+            var saved = root.Elements("Document").ToList();
+            saved.Remove();
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+                test();
+            }
+            finally
+            {
+                root.Elements("Document").Remove();
+                root.Add(saved);
+                Thread.CurrentThread.CurrentCulture = old;
             }
         }
     }
