@@ -361,11 +361,12 @@ namespace FakturaMVVM.ViewModels
                             if (MessageBox.Show(MessageResources.DeleteSelectedDocument,
                                 Resources.Message, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                             {
-                                FakturaModel.Current.Documents.Remove(CurrentDocument, true);
-                                DocumentCollection.Remove(CurrentDocument);
+                                FakturaModel.Current.Documents.Remove((Document)param, true);
+                                DocumentCollection.Remove((Document)param);
                                 CollectionView.View.Refresh();
                             }
-                        }
+                        },
+                        param => param is Document
                         );
                 }
                 return c_deleteDocumentCommand;
@@ -400,9 +401,9 @@ namespace FakturaMVVM.ViewModels
                     c_isPaidCommand = new RelayCommand(
                         param =>
                         {
-                            // param is cast directly to bool, so the binding must pass a bool; a
-                            // null or other type throws here.
-                            FakturaModel.Current.Documents.Update(CurrentDocument, "Paid", (bool)param);
+                            // param is the row whose paid box was clicked; its binding has already
+                            // set Paid to the box's new state.
+                            FakturaModel.Current.Documents.Update((Document)param, "Paid", ((Document)param).Paid);
                         }
                         );
                 }
@@ -493,8 +494,8 @@ namespace FakturaMVVM.ViewModels
                     c_newCorrectionCommand = new RelayCommand(
                         param =>
                         {
-                            // The invoice comes from the command parameter, while CanExecute tests
-                            // CurrentDocument, so the bound parameter must be an Invoice.
+                            // The invoice comes from the command parameter, which CanExecute
+                            // requires to be an Invoice.
                             var document = param as Invoice;
                             if (MessageBox.Show(string.Format("{0} {1} {2}", MessageResources.CreateCorrectionBasedOnInvoice, document.Name, document.Number),
                                Resources.Message, MessageBoxButton.YesNoCancel, MessageBoxImage.Question) == MessageBoxResult.Yes)
@@ -525,7 +526,7 @@ namespace FakturaMVVM.ViewModels
                         },
                         param =>
                         {
-                            return CurrentDocument is Invoice;
+                            return param is Invoice;
                         });
                 }
 

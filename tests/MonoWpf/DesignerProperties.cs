@@ -9,5 +9,14 @@ namespace System.ComponentModel
     {
         public static readonly DependencyProperty IsInDesignModeProperty =
             DependencyProperty.RegisterAttached("IsInDesignMode", typeof(bool), typeof(DesignerProperties), new PropertyMetadata(false));
+
+        /// <summary>
+        /// Mono's GetMetadata(Type) returns only metadata set for that very type, so the default
+        /// is also set for DependencyObject, the type BaseViewModel reads it for.
+        /// </summary>
+        static DesignerProperties()
+        {
+            IsInDesignModeProperty.OverrideMetadata(typeof(DependencyObject), new PropertyMetadata(false));
+        }
     }
 }
