@@ -1,5 +1,5 @@
-// Types of PresentationFramework that the program's classes name in their signatures; under Mono
-// they only need to exist for those classes to load.
+// Types of PresentationFramework that the program's classes name in their signatures or that the
+// tests hand to view models; under Mono they only need to exist and do nothing.
 namespace System.Windows.Documents
 {
     public class FlowDocument
@@ -11,6 +11,8 @@ namespace System.Windows
 {
     public class Window
     {
+        public bool? DialogResult { get; set; }
+
         public void Close()
         {
         }

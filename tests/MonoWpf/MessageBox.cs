@@ -1,5 +1,4 @@
-// Issue 9: the settings test hands SettingsViewModel.SaveCommand a window, which it closes; the
-// backup test runs Utils.Backup.Create, whose error path shows a message box.
+// Utils.Backup shows a message box on its error paths; under the tests no one can answer it.
 namespace System.Windows
 {
     public enum MessageBoxButton

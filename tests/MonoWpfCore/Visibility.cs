@@ -1,5 +1,4 @@
-// Issue 5 (document editor): DocumentDetailViewModel keeps Visibility fields, so its class only
-// loads when this enum exists.
+// DocumentDetailViewModel keeps Visibility fields, so its class only loads when this enum exists.
 namespace System.Windows
 {
     public enum Visibility : byte

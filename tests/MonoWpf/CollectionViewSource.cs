@@ -1,23 +1,11 @@
-// Issue 5 (documents tab and document editor): DocumentsViewModel keeps a CollectionViewSource
-// over its documents and filters its View; the editor's SaveCommand closes the window it is given.
+// The list view models (products, categories, customers, documents) keep a CollectionViewSource
+// over their collection and filter its View.
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
-
-namespace System.Windows
-{
-    public class Window
-    {
-        public bool? DialogResult { get; set; }
-
-        public void Close()
-        {
-        }
-    }
-}
 
 namespace System.Windows.Data
 {
