@@ -21,14 +21,6 @@ namespace FakturaMVVM.Tests
         public CatalogueTests()
         {
             TestData.Use();
-            // The program first reads the global settings after the first user is saved (its
-            // trial check reads both); this folder may have no user yet, so the settings file is
-            // written as the first start writes it, with the trial starting today.
-            string settings = Path.Combine(FakturaSettings.AppPath, FakturaModel.CompanyData.CompanyPath, Settings.Default.GlobalSettingsName);
-            if (!File.Exists(settings))
-            {
-                FakturaModel.Serialization.Serialize(settings, new GlobalSettings { Point = DateTime.Today });
-            }
         }
 
         Product AddProduct(string name, string type, string index)

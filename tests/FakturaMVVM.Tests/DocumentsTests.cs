@@ -23,12 +23,6 @@ namespace FakturaMVVM.Tests
         public DocumentsTests()
         {
             TestData.Use();
-            // Trial, started by the first read of the settings, needs the first user.
-            if (FakturaModel.Current.Users.GetUsers.Count == 0)
-            {
-                FakturaModel.Current.Users.GetUsers.Add(new User { Name = "docs", FullName = "Docs Admin", Password = "", Admin = true, IsDefault = true });
-                FakturaModel.Current.Users.SaveChanges();
-            }
             previousUser = FakturaSettings.CurrentUser;
             // The editor falls back to the signed-in user.
             FakturaSettings.CurrentUser = new User { ID = 1, Admin = true };

@@ -17,11 +17,6 @@ namespace FakturaMVVM.Tests
         public NumerationTests()
         {
             TestData.Use();
-            // The first read of DocumentSettings starts Trial, which needs a user.
-            if (FakturaModel.Current.Users.GetUsers.Count == 0)
-            {
-                FakturaModel.Current.Users.GetUsers.Add(new User { Name = "Numeration Tests" });
-            }
         }
 
         static Document Create(DocumentTypes type) =>

@@ -20,14 +20,6 @@ namespace FakturaMVVM.Tests
         public PrintTests()
         {
             TestData.Use();
-            // The first read of the document settings writes them, which starts the trial clock;
-            // that reads the first saved user.
-            var users = FakturaModel.Current.Users;
-            if (!users.GetUsers.Any())
-            {
-                users.GetUsers.Add(new User { Name = "print", Password = "", Point = DateTime.Today });
-                users.SaveChanges();
-            }
         }
 
         /// <summary>

@@ -21,19 +21,6 @@ namespace FakturaMVVM.Tests
         public SettingsTests()
         {
             TestData.Use();
-            // Bank accounts live in company 1 of Company.xml, and saving any settings file reads the
-            // first user (Trial); both are made here, as the first start does, unless a test made them.
-            CompanyData company = FakturaModel.CompanyData;
-            if (company.ID == 0)
-            {
-                company.Name = company.Nip = company.Regon = company.City = company.Street = company.ZipCode = company.Phone = company.WWW = company.Email = "Settings Co";
-                company.CreateNew();
-            }
-            if (FakturaModel.Current.Users.GetUsers.Count == 0)
-            {
-                FakturaModel.Current.Users.GetUsers.Add(new User { Name = "settings", FullName = "Settings Admin", Password = "", Admin = true, IsDefault = true });
-                FakturaModel.Current.Users.SaveChanges();
-            }
         }
 
         static string SettingsFile(string name) => Path.Combine(FakturaSettings.AppPath, FakturaModel.CompanyData.CompanyPath, name);

@@ -26,13 +26,28 @@ namespace FakturaMVVM.Tests
         }
 
         /// <summary>
-        /// Call first in every test class's constructor.
+        /// Call first in every test class's constructor. The folder holds what the first start
+        /// stores (App.companyDataRun and App.usersRun): company 1 and its first user, an
+        /// administrator, whom Trial reads when the settings are first read.
         /// </summary>
         public static void Use()
         {
             if (!FakturaSettings.AppPath.StartsWith(Folder))
             {
                 throw new InvalidOperationException("The data folder is not the test run's own: " + FakturaSettings.AppPath);
+            }
+
+            CompanyData company = FakturaModel.CompanyData;
+            if (company.ID == 0)
+            {
+                company.Name = company.Nip = company.Regon = company.City = company.Street = company.ZipCode = company.Phone = company.WWW = company.Email = "Test Firm";
+                company.CreateNew();
+            }
+
+            if (FakturaModel.Current.Users.GetUsers.Count == 0)
+            {
+                FakturaModel.Current.Users.GetUsers.Add(new User { Name = "admin", FullName = "Test Admin", Password = "", Admin = true, IsDefault = true });
+                FakturaModel.Current.Users.SaveChanges();
             }
         }
 
