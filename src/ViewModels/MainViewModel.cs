@@ -178,6 +178,8 @@ namespace FakturaMVVM.ViewModels
                     {
                         item = createNewTabPages((string)param);
                     }
+                    // A tab just added is not on screen yet, so Focus alone does not select it.
+                    item.IsSelected = true;
                     item.Focus();
                 }), null));
             }
