@@ -220,18 +220,17 @@ namespace System.Windows.Interactivity
         public static readonly DependencyProperty ActionsProperty =
             DependencyProperty.Register("Actions", typeof(TriggerActionCollection), typeof(TriggerBase));
 
+        /// <summary>
+        /// The collection is there from the start, whichever way XAML reaches it.
+        /// </summary>
+        protected TriggerBase()
+        {
+            SetValue(ActionsProperty, new TriggerActionCollection());
+        }
+
         public TriggerActionCollection Actions
         {
-            get
-            {
-                var actions = (TriggerActionCollection)GetValue(ActionsProperty);
-                if (actions == null)
-                {
-                    actions = new TriggerActionCollection();
-                    SetValue(ActionsProperty, actions);
-                }
-                return actions;
-            }
+            get { return (TriggerActionCollection)GetValue(ActionsProperty); }
         }
 
         protected override void OnAttached()
