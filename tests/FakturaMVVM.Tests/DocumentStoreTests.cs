@@ -17,8 +17,7 @@ namespace FakturaMVVM.Tests
         public void DocumentWithTwoItemsIsSavedAndReadBack()
         {
             var model = FakturaModel.Current;
-            var customer = new Contractor { FullName = "Store Customer", City = "Gdańsk", Street = "Długa 1", ZipCode = "80-001", Nip = "", Regon = "", Country = "", Phone = "", WWW = "", Email = "", Person = "" };
-            model.Contractors.Add(customer, true);
+            var customer = TestData.AddCustomer("Store Customer", "Gdańsk");
             var product = new Product { Name = "Store Product", Index = "SP", Type = "2", Units = "pcs", Rate = "23", Description = "", Price1 = 10m };
             model.Products.Add(product);
 

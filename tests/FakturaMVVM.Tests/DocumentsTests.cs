@@ -35,12 +35,7 @@ namespace FakturaMVVM.Tests
             FakturaSettings.CurrentUser = previousUser;
         }
 
-        static Contractor AddCustomer(string name)
-        {
-            var customer = new Contractor { FullName = name, City = "Gdynia", Nip = "", Regon = "", Country = "", Person = "" };
-            FakturaModel.Current.Contractors.Add(customer, true);
-            return customer;
-        }
+        static Contractor AddCustomer(string name) => TestData.AddCustomer(name, "Gdynia");
 
         static T AddDocument<T>(Contractor customer, DateTime issueDate, bool paid = false, string number = "T/1") where T : Document, new()
         {

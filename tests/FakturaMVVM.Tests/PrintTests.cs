@@ -28,8 +28,7 @@ namespace FakturaMVVM.Tests
         static T AddDocument<T>(T document, params (decimal net, string rate)[] items) where T : Document
         {
             var model = FakturaModel.Current;
-            var customer = new Contractor { FullName = "Print Customer " + Guid.NewGuid().ToString("N"), City = "Kraków", Street = "Rynek 1", ZipCode = "30-001", Nip = "", Regon = "", Country = "", Phone = "", WWW = "", Email = "", Person = "" };
-            model.Contractors.Add(customer, true);
+            var customer = TestData.AddCustomer("Print Customer " + Guid.NewGuid().ToString("N"), "Kraków");
             var product = new Product { Name = "Print Product", Index = "PP", Type = "2", Units = "pcs", Rate = "23", Description = "", Price1 = 10m };
             model.Products.Add(product);
 

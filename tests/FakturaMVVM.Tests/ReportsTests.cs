@@ -32,8 +32,8 @@ namespace FakturaMVVM.Tests
                 return;
             }
             var model = FakturaModel.Current;
-            alpha = Customer("Alpha Reports", "Aville");
-            beta = Customer("Beta Reports", "Bville");
+            alpha = TestData.AddCustomer("Alpha Reports", "Aville");
+            beta = TestData.AddCustomer("Beta Reports", "Bville");
             model.Products.Add(p23 = new Product { Name = "Report product 23", Index = "RPT-23", Type = "2", Units = "pcs", Rate = "23", Description = "", Price1 = 100m });
             model.Products.Add(p8 = new Product { Name = "Report product 8", Index = "RPT-8", Type = "2", Units = "pcs", Rate = "8", Description = "", Price1 = 100m });
 
@@ -48,13 +48,6 @@ namespace FakturaMVVM.Tests
             Add(new Correction { ParentID = corrected.ID }, beta, new DateTime(2043, 6, 20), false, (p8, 4, 200m, 216m));
             model.Documents.SaveChanges();
             model.DocumentItems.SaveChanges();
-        }
-
-        static Contractor Customer(string name, string city)
-        {
-            var c = new Contractor { FullName = name, City = city, Street = "", ZipCode = "", Nip = "", Regon = "", Country = "", Phone = "", WWW = "", Email = "", Person = "" };
-            FakturaModel.Current.Contractors.Add(c, true);
-            return c;
         }
 
         static Document Add(Document d, Contractor customer, DateTime issued, bool paid, params (Product product, int quantity, decimal net, decimal gross)[] items)

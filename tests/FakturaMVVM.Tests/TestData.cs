@@ -52,6 +52,16 @@ namespace FakturaMVVM.Tests
         }
 
         /// <summary>
+        /// Saves a customer with the given name and city, its other fields empty.
+        /// </summary>
+        public static Contractor AddCustomer(string name, string city)
+        {
+            var customer = new Contractor { FullName = name, City = city, Street = "", ZipCode = "", Nip = "", Regon = "", Country = "", Phone = "", WWW = "", Email = "", Person = "" };
+            FakturaModel.Current.Contractors.Add(customer, true);
+            return customer;
+        }
+
+        /// <summary>
         /// Runs a test under another culture with only its own documents in the store, since the
         /// dates that other tests stored as text can't all be read under that culture. Afterwards
         /// the store and the culture are as they were.
