@@ -106,8 +106,8 @@ namespace FakturaMVVM
 
         /// <summary>
         /// Company data must come before users, and users before the trial check, because Trial's
-        /// static constructor reads the first user. The trial check does not change the return
-        /// value. An expired trial ends the app through Shutdown inside CheckTrialVersion.
+        /// static constructor reads the first user. An expired trial ends the app through Shutdown
+        /// inside CheckTrialVersion, which then returns false.
         /// </summary>
         private bool canRun()
         {
@@ -125,7 +125,7 @@ namespace FakturaMVVM
 
             if (can && !FakturaSettings.IsRegistered)
             {
-                Trial.Current.CheckTrialVersion();
+                can = Trial.Current.CheckTrialVersion();
             }
 
             return can;

@@ -113,10 +113,10 @@ namespace FakturaMVVM
 
         /// <summary>
         /// Shows reminders at 15 and 10 days, and then daily from 5 days down to 1. Zero shows
-        /// nothing. From -1 to -30 it only asks for registration. Below -30 the app shuts down
-        /// unless registration makes FakturaSettings.CanRun true.
+        /// nothing. From -1 to -30 it only asks for registration. Below -30 the app shuts down and
+        /// false is returned, unless registration makes FakturaSettings.CanRun true.
         /// </summary>
-        public void CheckTrialVersion()
+        public bool CheckTrialVersion()
         {
             int i = CalculateTrial();
             string message = string.Format("Trial version will expired for {0} days.", i);
@@ -143,18 +143,20 @@ namespace FakturaMVVM
                         register.ShowDialog();
                         if (FakturaSettings.CanRun)
                         {
-                            return;
+                            return true;
                         }
                     }
 
                     // Also reached when the user declines to register.
                     Application.Current.Shutdown();
+                    return false;
                 }
                 else
                 {
                     MessageBox.Show("Please, register DrabeNia!", FakturaMVVM.Properties.Resources.Message, MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 }
             }
+            return true;
         }
 
         private void TrialMessage(string message)

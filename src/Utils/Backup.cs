@@ -39,8 +39,10 @@ namespace FakturaMVVM.Utils
             // The live data folder is deleted only after extraction succeeded and the user
             // answered Yes, so a bad archive or a refusal leaves current data untouched.
             if (extractArchive(path)) {
-                Directory.Delete(FakturaSettings.AppPath, true);
-                Directory.Move(TempDirectory, FakturaSettings.AppPath);
+                // AppPath creates the folder on every read, so it is read once, before the delete.
+                string appPath = FakturaSettings.AppPath;
+                Directory.Delete(appPath, true);
+                Directory.Move(TempDirectory, appPath);
                 MessageBox.Show(MessageResources.RestoreOperationWasSuccesful, Resources.Message, MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 // The flag is cleared before shutdown so it is off while the app closes on the
                 // just-restored data.

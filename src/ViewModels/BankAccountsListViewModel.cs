@@ -83,8 +83,9 @@ namespace FakturaMVVM.ViewModels
                                 CurrentBankAccount = new BankAccount()
                                 {
                                     Name = acountDetailViewModel.Name,
-                                    BankName = acountDetailViewModel.BankName,
-                                    SortCode = acountDetailViewModel.SortCode,
+                                    // Bank name and sort code are optional and stored as empty text when untouched.
+                                    BankName = acountDetailViewModel.BankName == null ? string.Empty : acountDetailViewModel.BankName,
+                                    SortCode = acountDetailViewModel.SortCode == null ? string.Empty : acountDetailViewModel.SortCode,
                                     AccountNumber = acountDetailViewModel.Number,
                                     IsDefault = acountDetailViewModel.IsDefault
                                 };

@@ -189,10 +189,10 @@ namespace FakturaMVVM.ViewModels
                     // command and its CanExecute state.
                     c_saveCommand = new RelayCommand(arg => 
                       {
-                          // Name, Nip, City, ZipCode and Street are copied as they are. Nip has no
-                          // empty check and may reach the model as null.
+                          // Name, City, ZipCode and Street are copied as they are. Nip has no
+                          // empty check, so an empty one is stored as an empty string.
                           FakturaModel.CompanyData.Name = this.Name;
-                          FakturaModel.CompanyData.Nip = this.Nip;
+                          FakturaModel.CompanyData.Nip = this.Nip == null ? string.Empty : this.Nip;
                           FakturaModel.CompanyData.City = this.City;
                           FakturaModel.CompanyData.ZipCode = this.ZipCode;
                           FakturaModel.CompanyData.Street = this.Street;

@@ -130,7 +130,28 @@ namespace FakturaMVVM.Tests
         }
 
         [Fact]
-        public void BackupHoldsTheDataFolderFiles()
+        public void CompanyDataSavedWithoutNipIsReadBackAtTheNextStart()
+        {
+            string nip = FakturaModel.CompanyData.Nip;
+            try
+            {
+                // The form saved with the NIP box never filled, then company data saved again.
+                var vm = new CompanyDataViewModel { Nip = null };
+                vm.SaveCommand.Execute(new Window());
+                FakturaModel.CompanyData.SaveChanges();
+                var company = new CompanyData();
+                Assert.True(company.Load(1));
+                Assert.Equal("", company.Nip);
+            }
+            finally
+            {
+                FakturaModel.CompanyData.Nip = nip;
+                FakturaModel.CompanyData.SaveChanges();
+            }
+        }
+
+        [Fact]
+        public void BackupHoldsTheDataFolderFilesAndRestoreBringsThemBack()
         {
             string backupPath = AppSettings.Default.UserBackupPath;
             try
@@ -148,9 +169,20 @@ namespace FakturaMVVM.Tests
                     Assert.Equal(files.OrderBy(f => f), entries.OrderBy(e => e));
                 }
                 Assert.Contains(AppSettings.Default.CompanyDataFileName, files);
+
+                string later = Path.Combine(FakturaSettings.AppPath, "later.txt");
+                File.WriteAllText(later, "");
+                App.makeBackup = true;
+                // The restore question answered Yes.
+                AppDomain.CurrentDomain.SetData("MessageBoxAnswer", MessageBoxResult.Yes);
+                Backup.Restore(archive);
+                Assert.False(File.Exists(later));
+                Assert.True(File.Exists(Path.Combine(FakturaSettings.AppPath, AppSettings.Default.CompanyDataFileName)));
+                Assert.False(App.makeBackup);
             }
             finally
             {
+                AppDomain.CurrentDomain.SetData("MessageBoxAnswer", null);
                 AppSettings.Default.UserBackupPath = backupPath;
             }
         }

@@ -1,4 +1,4 @@
-// Utils.Backup shows a message box on its error paths; under the tests no one can answer it.
+// Utils.Backup shows a message box on its error paths and asks before a restore.
 namespace System.Windows
 {
     public enum MessageBoxButton
@@ -18,15 +18,29 @@ namespace System.Windows
         No = 7
     }
 
+    public enum MessageBoxImage
+    {
+        None = 0,
+        Error = 16,
+        Question = 32,
+        Asterisk = 64
+    }
+
     /// <summary>
-    /// No one can answer here: the text goes to the error output and the box counts as dismissed.
+    /// No one can answer here: the text goes to the error output, and the box gives the answer a
+    /// test put in the application domain's "MessageBoxAnswer" data, else counts as dismissed.
     /// </summary>
     public static class MessageBox
     {
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button)
         {
             Console.Error.WriteLine(caption + ": " + messageBoxText);
-            return MessageBoxResult.None;
+            return (MessageBoxResult?)AppDomain.CurrentDomain.GetData("MessageBoxAnswer") ?? MessageBoxResult.None;
+        }
+
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
+        {
+            return Show(messageBoxText, caption, button);
         }
     }
 }

@@ -17,4 +17,33 @@ namespace System.Windows
         {
         }
     }
+
+    /// <summary>
+    /// Utils.Backup.Restore ends the program when it is done; no program runs here to end. App
+    /// overrides OnStartup and OnExit.
+    /// </summary>
+    public class Application
+    {
+        public static Application Current { get; } = new Application();
+
+        public void Shutdown()
+        {
+        }
+
+        protected virtual void OnStartup(StartupEventArgs e)
+        {
+        }
+
+        protected virtual void OnExit(ExitEventArgs e)
+        {
+        }
+    }
+
+    public class StartupEventArgs : EventArgs
+    {
+    }
+
+    public class ExitEventArgs : EventArgs
+    {
+    }
 }
