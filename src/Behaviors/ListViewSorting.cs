@@ -35,9 +35,9 @@ namespace FakturaMVVM.Behaviors
         {
             var headerClicked = e.OriginalSource as GridViewColumnHeader;
 
-            // Other buttons inside the list also raise Click; anything that is not a column header
-            // is ignored.
-            if (headerClicked == null)
+            // Other buttons inside the list also raise Click; anything that is not a column's
+            // header, such as the padding header right of the last column, is ignored.
+            if (headerClicked == null || headerClicked.Column == null)
             {
                 return;
             }

@@ -389,6 +389,7 @@ namespace FakturaMVVM.ViewModels
                 this.Contractor.Phone = db.Phone;
                 this.Contractor.WWW = db.WWW;
                 this.Contractor.Email = db.Email;
+                this.Contractor.Person = db.Person;
             }
         }
     }

@@ -547,6 +547,7 @@ namespace FakturaMVVM.ViewModels
                 Product.Price2 = product.Price2;
                 Product.Price3 = product.Price3;
                 Product.Price4 = product.Price4;
+                Product.Description = product.Description;
             }
         }
 

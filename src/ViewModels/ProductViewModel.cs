@@ -273,10 +273,8 @@ namespace FakturaMVVM.ViewModels
             {
                 FakturaModel.Current.Products.Update(product, true);
                 
-                // A fresh CollectionViewSource replaces the filtered view, so the Filter predicate
-                // is lost until a filter property is set again.
-                CollectionView = new CollectionViewSource();
-                CollectionView.Source = Products; //odswiezam kolekcje do wyswietlenia i filtry bez tego nie dziala
+                // The refresh re-runs the filter and sort, so the edited product is shown as they say.
+                CollectionView.View.Refresh();
                 
                 CollectionViewSource.GetDefaultView(Products).Refresh();
             }

@@ -158,6 +158,18 @@ namespace FakturaMVVM.Tests
         }
 
         [Fact]
+        public void CancelledEditsLeaveProductAndCustomerAsSaved()
+        {
+            Product product = AddProduct("Lamp " + tag, "2", "L-" + tag);
+            new ProductDetailViewModel(product) { Name = "Typed", Description = "Typed" }.Close.Execute(null);
+            Assert.Equal(new[] { "Lamp " + tag, "" }, new[] { product.Name, product.Description });
+
+            Contractor customer = TestData.AddCustomer("Cancelled " + tag, "Opole");
+            new ContractorDetailViewModel(customer) { City = "Typed", Person = "Typed" }.Close.Execute(null);
+            Assert.Equal(new[] { "Opole", "" }, new[] { customer.City, customer.Person });
+        }
+
+        [Fact]
         public void CustomerUsedByADocumentIsNotRemoved()
         {
             var customer = new ContractorDetailViewModel { FullName = "Used " + tag, City = "Łódź" }.Contractor;
