@@ -96,6 +96,13 @@ namespace FakturaMVVM.Models
         {
             // Single throws if the ID is missing or appears more than once.
             CategoryXML.Descendants("Category").Single(c => c.Element("ID").Value == category.ID.ToString()).Remove();
+            // Its products are left without a category, so a later category with its ID does not
+            // take them.
+            foreach (Product product in FakturaModel.Current.Products.Load().Where(p => p.CategoryID == category.ID).ToList())
+            {
+                product.CategoryID = null;
+                FakturaModel.Current.Products.Update(product, saveChanges);
+            }
 
             if (saveChanges)
                 SaveChanges();

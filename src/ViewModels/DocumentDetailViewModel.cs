@@ -45,7 +45,7 @@ namespace FakturaMVVM.ViewModels
 
         /// <summary>
         /// An ID of 0 means a document not yet stored: it gets today's dates, a fresh number and
-        /// the default payment type before the fields below are copied from it.
+        /// the default payment type if it has none, before the fields below are copied from it.
         /// </summary>
         public DocumentDetailViewModel(Document document)
         {
@@ -112,7 +112,10 @@ namespace FakturaMVVM.ViewModels
             // numeration.
             numeration = Numeration.GetNumeration(Document, Document.IssueDate);
             Document.Number = numeration.GetNumber;
-            Document.PaymentType = FakturaSettings.GlobalSettings.PaymentType.ID;
+            if (Document.PaymentType == 0)
+            {
+                Document.PaymentType = FakturaSettings.GlobalSettings.PaymentType.ID;
+            }
         }
 
         public ObservableCollection<DocumentItemViewModel> DocumentItems
@@ -593,9 +596,9 @@ namespace FakturaMVVM.ViewModels
                             Document.CorrectionID = CorrectionType.ID;
                         }
 
-                        // With this setting on, every payment type other than ID 2 counts as paid
-                        // on save.
-                        if (FakturaSettings.GlobalSettings.PaidWhenMoneyOrCard && Document.PaymentType != 2)
+                        // With this setting on, cash and card documents count as paid on save.
+                        if (FakturaSettings.GlobalSettings.PaidWhenMoneyOrCard
+                            && (Document.PaymentType == (int)PaymentTypes.Cash || Document.PaymentType == (int)PaymentTypes.Card))
                         {
                             Document.IsPaid = true;
                         }

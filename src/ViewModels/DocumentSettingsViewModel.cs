@@ -199,9 +199,7 @@ namespace FakturaMVVM.ViewModels
         {
             get
             {
-                // An empty value is reloaded from the stored settings on every read, so the field
-                // cannot be cleared to empty here.
-                if (string.IsNullOrEmpty(otherPlaceName))
+                if (otherPlaceName == null)
                 {
                     otherPlaceName = FakturaSettings.DocumentSettings.OtherPlaceName;
                 }
@@ -261,9 +259,7 @@ namespace FakturaMVVM.ViewModels
         {
             get
             {
-                // As with OtherPlaceName, an empty text is replaced by the stored one on each
-                // read.
-                if (string.IsNullOrEmpty(specialText))
+                if (specialText == null)
                 {
                     specialText = FakturaSettings.DocumentSettings.SpecialText;
                 }

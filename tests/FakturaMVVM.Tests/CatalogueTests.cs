@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using FakturaMVVM.Models;
 using FakturaMVVM.Models.Components;
 using FakturaMVVM.Models.Settings;
@@ -124,7 +125,7 @@ namespace FakturaMVVM.Tests
         }
 
         [Fact]
-        public void CategoryDeleteLeavesItsProductsLoadable()
+        public void CategoryDeleteLeavesItsProductsWithoutCategory()
         {
             var category = new Category("Paint " + tag, "P");
             FakturaModel.Current.Categories.Add(category, true);
@@ -137,6 +138,11 @@ namespace FakturaMVVM.Tests
             FakturaModel.Current.Categories.Remove(category, true);
             Product loaded = FakturaModel.Current.Products.Load().Single(p => p.ID == detail.Product.ID);
             Assert.Null(loaded.CategoryName);
+            // No product keeps the deleted ID, so a later category given it gathers none, and the
+            // products file is saved so.
+            Assert.DoesNotContain(FakturaModel.Current.Products.Load(), p => p.CategoryID == category.ID);
+            var stored = XDocument.Load(Path.Combine(FakturaModel.CompanyData.CompanyPath, Properties.Settings.Default.ProductsFileName));
+            Assert.Equal("", stored.Root.Elements("Product").Single(p => p.Element("ID").Value == detail.Product.ID.ToString()).Element("CategoryID").Value);
         }
 
         [Fact]

@@ -195,13 +195,15 @@ namespace FakturaMVVM.Tests
             // The editor shows the corrected invoice.
             var detail = new DocumentDetailViewModel(correction, invoice.CloneDocumentItems());
             Assert.Equal(invoice.Name + " T/1", detail.ParentDocument);
+            // It keeps the invoice's transfer payment, not the settings' default.
+            Assert.Equal(invoice.PaymentType, detail.PaymentType.ID);
         }
 
         [Fact]
         public void ProformaIsSavedAsInvoice()
         {
             var customer = AddCustomer("Docs Proforma " + Guid.NewGuid().ToString("N"));
-            var proforma = AddDocument<Proforma>(customer, DateTime.Today, number: "P/2024/1");
+            var proforma = AddDocument<Proforma>(customer, DateTime.Today.AddDays(-40), number: "P/2024/1");
             FakturaModel.Current.DocumentItems.Add(NewItem(proforma, 10m, 1));
             FakturaModel.Current.DocumentItems.SaveChanges();
             var detail = new DocumentDetailViewModel(proforma, proforma.LoadDocumentItemsCollection().ToObservableCollection());
@@ -210,6 +212,7 @@ namespace FakturaMVVM.Tests
             // save-as-new path.
             detail.Document = proforma.CreateInvoice();
             detail.saveAsNewDocument = true;
+            Assert.Equal(Numeration.GetNumeration(new Invoice(), DateTime.Today).GetNumber, detail.Document.Number);
             SaveNewDocument(new DocumentsViewModel(), detail);
 
             var invoice = FakturaModel.Current.Documents.LoadDocuments().Single(d => d.ParentID == proforma.ID);
@@ -218,8 +221,26 @@ namespace FakturaMVVM.Tests
             Assert.Equal(proforma.Amount, invoice.Amount);
             Assert.Equal(detail.Document.Number, invoice.Number);
             Assert.DoesNotContain(FakturaSettings.DocumentSettings.ProformaPrefix, invoice.Number);
+            // Issued today, with the pro forma's 14 days to pay.
+            Assert.Equal(new[] { DateTime.Today, DateTime.Today, DateTime.Today.AddDays(14) }, new[] { invoice.IssueDate, invoice.SellDate, invoice.DueDate });
             Assert.Single(invoice.LoadDocumentItemsCollection());
             Assert.Single(proforma.LoadDocumentItemsCollection());
+        }
+
+        [Theory]
+        [InlineData(1, true)]
+        [InlineData(3, true)]
+        [InlineData(4, false)]
+        [InlineData(5, false)]
+        public void PaidWhenCashSetsOnlyCashAndCardPaid(int paymentType, bool paid)
+        {
+            Assert.True(FakturaSettings.GlobalSettings.PaidWhenMoneyOrCard);
+            var invoice = new Invoice();
+            var detail = new DocumentDetailViewModel(invoice, new ObservableCollection<DocumentItemViewModel> { NewItem(invoice, 10m, 1) });
+            detail.ContractorID = AddCustomer("Docs Paid " + Guid.NewGuid().ToString("N")).ID;
+            detail.PaymentType = FakturaSettings.PaymentTypes.Single(t => t.ID == paymentType);
+            detail.SaveCommand.Execute(new Window());
+            Assert.Equal(paid, invoice.Paid);
         }
 
         [Fact]

@@ -118,6 +118,11 @@ namespace FakturaMVVM.Tests
                 Assert.Equal(!before.PlaceFromCompany, read.PlaceFromCompany);
                 Assert.Equal("S9 special text", read.SpecialText);
                 Assert.Equal("S9 Town", read.OtherPlaceName);
+
+                // Cleared texts are saved empty, not reloaded from the stored ones.
+                new DocumentSettingsViewModel { SpecialText = "", OtherPlaceName = "" }.SaveCommand.Execute(null);
+                read = FakturaModel.Serialization.Deserialize<DocumentSettings>(file);
+                Assert.Equal(new[] { "", "" }, new[] { read.SpecialText, read.OtherPlaceName });
             }
             finally
             {

@@ -48,14 +48,14 @@ namespace FakturaMVVM.Models.Components
                 Amount = this.Amount,
                 Person = this.Person,
                 PaymentType = this.PaymentType,
-                IssueDate = this.IssueDate,
-                SellDate = this.SellDate,
-                DueDate = this.DueDate,
+                IssueDate = DateTime.Today,
+                SellDate = DateTime.Today,
+                DueDate = DateTime.Today.Add(this.DueDate - this.IssueDate),
                 Paid = this.Paid,
                 ContractorName = this.ContractorName
             };
 
-            // Numbering uses today's date, not the copied IssueDate.
+            // Issued and numbered today; the due date keeps the pro forma's payment term.
             faktura.Number = Utils.Numeration.GetNumeration(faktura, DateTime.Today).GetNumber;
 
             return faktura;
