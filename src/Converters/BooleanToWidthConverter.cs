@@ -13,12 +13,12 @@
                 {
                     // 272 - 232 = 40, so the name column narrows by exactly the width the other
                     // column gains when the flag is true.
-                    return (bool)value ? 232 : 272;
+                    return (bool)value ? 232.0 : 272.0;
                 }
                 else
                 {
                     // A null or non-bool value throws here.
-                    return (bool)value ? 40 : 0;
+                    return (bool)value ? 40.0 : 0.0;
                 }
             }
     

@@ -140,6 +140,20 @@ namespace FakturaMVVM.Tests
             Assert.Equal(invoice.Name + "_Acme_FV_12_2024.pdf", template.FileDialogFileName);
         }
 
+        /// <summary>
+        /// Layout 2 binds GridViewColumn.Width, a double, to these widths; WPF refuses a boxed int.
+        /// </summary>
+        [Theory]
+        [InlineData(true, 232.0, 40.0)]
+        [InlineData(false, 272.0, 0.0)]
+        public void UnitsColumnWidthsAreDoubles(bool unitsVisible, double name, double units)
+        {
+            var converter = new Converters.BooleanToWidthConverter();
+
+            Assert.Equal(name, Assert.IsType<double>(converter.Convert(unitsVisible, typeof(double), "Name", null)));
+            Assert.Equal(units, Assert.IsType<double>(converter.Convert(unitsVisible, typeof(double), null, null)));
+        }
+
         [Fact]
         public void SelectedPrinterNameNotifiesItsOwnName()
         {
