@@ -238,6 +238,7 @@ namespace FakturaMVVM.ViewModels
             ProductItems = document.LoadDocumentItemsCollection().ToList();
             SpecialText = FakturaSettings.DocumentSettings.SpecialText;
             PlaceOfIssue = FakturaSettings.DocumentSettings.PlaceFromCompany ? FakturaModel.CompanyData.City : FakturaSettings.DocumentSettings.OtherPlaceName;
+            Outstanding = AmountCurrency;
 
             if (Document.PaymentType == 2)
             {
