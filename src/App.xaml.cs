@@ -36,6 +36,9 @@ namespace FakturaMVVM
 
             if (canRun())
             {
+                // A binding's StringFormat formats with its element's Language, en-US unless set; once
+                // the company's settings exist, every element defaults to the culture of its amounts.
+                FrameworkElement.LanguageProperty.OverrideMetadata(typeof(FrameworkElement), new FrameworkPropertyMetadata(System.Windows.Markup.XmlLanguage.GetLanguage(FakturaSettings.GetCultureInfo.IetfLanguageTag)));
                 if (Logging())
                 {
                     UiServices.WaitCursor();
