@@ -36,7 +36,20 @@ namespace FakturaMVVM.Tests
         /// The first number of a period, the next after saving it, the next after a saved 100th,
         /// and the first of the following period (year for formats 1-2, month for 3-4).
         /// </summary>
-        static void Series(DocumentTypes type, int format, int year, string first, string second, string hundredth, string next, string newPeriod)
+        [Theory]
+        [InlineData(DocumentTypes.Invoice, 1, 2031, "2031/1", "2031/2", "2031/100", "2031/101", "2032/1")]
+        [InlineData(DocumentTypes.Invoice, 2, 2033, "1/2033", "2/2033", "100/2033", "101/2033", "1/2034")]
+        [InlineData(DocumentTypes.Invoice, 3, 2035, "2035/3/1", "2035/3/2", "2035/3/100", "2035/3/101", "2035/4/1")]
+        [InlineData(DocumentTypes.Invoice, 4, 2036, "1/3/2036", "2/3/2036", "100/3/2036", "101/3/2036", "1/4/2036")]
+        [InlineData(DocumentTypes.Correction, 1, 2031, "C/2031/1", "C/2031/2", "C/2031/100", "C/2031/101", "C/2032/1")]
+        [InlineData(DocumentTypes.Correction, 2, 2033, "1/2033/C", "2/2033/C", "100/2033/C", "101/2033/C", "1/2034/C")]
+        [InlineData(DocumentTypes.Correction, 3, 2035, "C/2035/3/1", "C/2035/3/2", "C/2035/3/100", "C/2035/3/101", "C/2035/4/1")]
+        [InlineData(DocumentTypes.Correction, 4, 2036, "1/C/3/2036", "2/C/3/2036", "100/C/3/2036", "101/C/3/2036", "1/C/4/2036")]
+        [InlineData(DocumentTypes.Proforma, 1, 2031, "P/2031/1", "P/2031/2", "P/2031/100", "P/2031/101", "P/2032/1")]
+        [InlineData(DocumentTypes.Proforma, 2, 2033, "1/2033/P", "2/2033/P", "100/2033/P", "101/2033/P", "1/2034/P")]
+        [InlineData(DocumentTypes.Proforma, 3, 2035, "P/2035/3/1", "P/2035/3/2", "P/2035/3/100", "P/2035/3/101", "P/2035/4/1")]
+        [InlineData(DocumentTypes.Proforma, 4, 2036, "1/P/3/2036", "2/P/3/2036", "100/P/3/2036", "101/P/3/2036", "1/P/4/2036")]
+        public void Numbers(DocumentTypes type, int format, int year, string first, string second, string hundredth, string next, string newPeriod)
         {
             var date = new DateTime(year, 3, 5);
             Assert.Equal(first, Next(type, format, date));
@@ -45,36 +58,6 @@ namespace FakturaMVVM.Tests
             Save(type, hundredth, date);
             Assert.Equal(next, Next(type, format, date));
             Assert.Equal(newPeriod, Next(type, format, format <= 2 ? date.AddYears(1) : date.AddMonths(1)));
-        }
-
-        [Theory]
-        [InlineData(1, 2031, "2031/1", "2031/2", "2031/100", "2031/101", "2032/1")]
-        [InlineData(2, 2033, "1/2033", "2/2033", "100/2033", "101/2033", "1/2034")]
-        [InlineData(3, 2035, "2035/3/1", "2035/3/2", "2035/3/100", "2035/3/101", "2035/4/1")]
-        [InlineData(4, 2036, "1/3/2036", "2/3/2036", "100/3/2036", "101/3/2036", "1/4/2036")]
-        public void InvoiceNumbers(int format, int year, string first, string second, string hundredth, string next, string newPeriod)
-        {
-            Series(DocumentTypes.Invoice, format, year, first, second, hundredth, next, newPeriod);
-        }
-
-        [Theory]
-        [InlineData(1, 2031, "C/2031/1", "C/2031/2", "C/2031/100", "C/2031/101", "C/2032/1")]
-        [InlineData(2, 2033, "1/2033/C", "2/2033/C", "100/2033/C", "101/2033/C", "1/2034/C")]
-        [InlineData(3, 2035, "C/2035/3/1", "C/2035/3/2", "C/2035/3/100", "C/2035/3/101", "C/2035/4/1")]
-        [InlineData(4, 2036, "1/C/3/2036", "2/C/3/2036", "100/C/3/2036", "101/C/3/2036", "1/C/4/2036")]
-        public void CorrectionNumbers(int format, int year, string first, string second, string hundredth, string next, string newPeriod)
-        {
-            Series(DocumentTypes.Correction, format, year, first, second, hundredth, next, newPeriod);
-        }
-
-        [Theory]
-        [InlineData(1, 2031, "P/2031/1", "P/2031/2", "P/2031/100", "P/2031/101", "P/2032/1")]
-        [InlineData(2, 2033, "1/2033/P", "2/2033/P", "100/2033/P", "101/2033/P", "1/2034/P")]
-        [InlineData(3, 2035, "P/2035/3/1", "P/2035/3/2", "P/2035/3/100", "P/2035/3/101", "P/2035/4/1")]
-        [InlineData(4, 2036, "1/P/3/2036", "2/P/3/2036", "100/P/3/2036", "101/P/3/2036", "1/P/4/2036")]
-        public void ProformaNumbers(int format, int year, string first, string second, string hundredth, string next, string newPeriod)
-        {
-            Series(DocumentTypes.Proforma, format, year, first, second, hundredth, next, newPeriod);
         }
 
         /// <summary>
