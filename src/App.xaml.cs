@@ -149,8 +149,8 @@ namespace FakturaMVVM
             if (makeBackup && FakturaMVVM.Properties.Settings.Default.ManualBackup == false)
             {
                 // The backup folder is named by today's date in the current culture's short date
-                // format.
-                FakturaMVVM.Utils.Backup.Create(Path.Combine(FakturaMVVM.Properties.Settings.Default.UserBackupPath, DateTime.Today.ToShortDateString(), FakturaMVVM.Properties.Settings.Default.BackupFileName));
+                // format, slashes made dashes.
+                FakturaMVVM.Utils.Backup.Create(Path.Combine(FakturaMVVM.Properties.Settings.Default.UserBackupPath, DateTime.Today.ToShortDateString().Replace('/', '-'), FakturaMVVM.Properties.Settings.Default.BackupFileName));
             }
         }
 

@@ -301,9 +301,8 @@ namespace FakturaMVVM
 
             AssemblyTitleAttribute assemblyTitle = (AssemblyTitleAttribute)Attribute.GetCustomAttributes(Assembly.GetExecutingAssembly(), typeof(AssemblyTitleAttribute), false)[0];
 
-            // Requires CurrentUser and MainWindow to be set. The suffix is empty when registered,
-            // which leaves "()" in the title.
-            Application.Current.MainWindow.Title = String.Format("{0}: {1} ({2})", assemblyTitle.Title, FakturaSettings.CurrentUser.FullName, IsRegistered ? String.Empty : "Trial Version");
+            // Requires CurrentUser and MainWindow to be set. The suffix is empty when registered.
+            Application.Current.MainWindow.Title = String.Format("{0}: {1}{2}", assemblyTitle.Title, FakturaSettings.CurrentUser.FullName, IsRegistered ? String.Empty : " (Trial Version)");
         }
         #endregion
 

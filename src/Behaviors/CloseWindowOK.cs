@@ -38,18 +38,18 @@ namespace FakturaMVVM.Behaviors
             set { SetValue(CommandParameterProperty, value); }
         }
 
+        RoutedEventHandler clickHandler;
+
         /// <summary>
         /// Runs on every ButtonOK change, including one made before the behaviour is attached, when
-        /// AssociatedObject is still null.
+        /// AssociatedObject is still null; the window is read at the click.
         /// </summary>
         public static void CloseButton(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var w = ((CloseWindowOK)d).AssociatedObject;
-
-            // A fresh lambda is built on each call, so the later removal from the old button never
-            // matches the handler that was added earlier.
+            // The handler added here is kept, so the next change removes it from the old button.
             RoutedEventHandler clickHandler = (sender, _e) =>
             {
+                var w = ((CloseWindowOK)d).AssociatedObject;
                 var command = ((CloseWindowOK)d).Command;
                 var p = ((CloseWindowOK)d).CommandParameter;
 
@@ -65,10 +65,10 @@ namespace FakturaMVVM.Behaviors
             };
 
             if (e.OldValue != null)
-                ((Button)e.OldValue).Click -= clickHandler;
+                ((Button)e.OldValue).Click -= ((CloseWindowOK)d).clickHandler;
 
             if (e.NewValue != null)
-                ((Button)e.NewValue).Click += clickHandler;
+                ((Button)e.NewValue).Click += ((CloseWindowOK)d).clickHandler = clickHandler;
         }
     }
 }

@@ -82,10 +82,17 @@ namespace FakturaMVVM.Behaviors
                     }
                     else
                     {
-                        // In the plain table the last row is taken as the totals row; indices 1
-                        // and 3 assume all four VAT-mode cells are present.
+                        // In the plain table the last row is taken as the totals row; with VAT it
+                        // holds four cells, without it only the gross one.
                         row = table.RowGroups[0].Rows.LastOrDefault();
-                        row.Cells[1].FontWeight = row.Cells[3].FontWeight = FontWeights.Bold;
+                        if (FakturaSettings.DocumentSettings.DisplayVAT)
+                        {
+                            row.Cells[1].FontWeight = row.Cells[3].FontWeight = FontWeights.Bold;
+                        }
+                        else
+                        {
+                            row.Cells[0].FontWeight = FontWeights.Bold;
+                        }
                     }
                 }
             }

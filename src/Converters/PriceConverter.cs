@@ -6,7 +6,7 @@ using System.Windows.Data;
 namespace FakturaMVVM.Converters
 {
     /// <summary>
-    /// Converts between decimal? prices and their text; empty text stays as it came in.
+    /// Converts between decimal? prices and their text; empty text gives no price.
     /// </summary>
     [ValueConversion(typeof(string), typeof(decimal?))]
     public class PriceConverter : IValueConverter
@@ -36,7 +36,7 @@ namespace FakturaMVVM.Converters
                 return Decimal.Parse(val);
             }
 
-            return value;
+            return null;
         }
     }
 }

@@ -79,6 +79,7 @@ namespace FakturaMVVM.Models
 
         //STEP 2
         //New register
+        // Dates are written as yyyy-MM-dd, which DateTime.Parse reads under any regional format.
         public void Add(Document document, bool saveChanges = false)
         {
             DocumentXML.Root.Add(
@@ -92,9 +93,9 @@ namespace FakturaMVVM.Models
                 new XElement("Amount", document.Amount),
                 new XElement("Person", document.Person),
                 new XElement("PaymentType", document.PaymentType),
-                new XElement("IssueDate", document.IssueDate.ToShortDateString()),
-                new XElement("SellDate", document.SellDate.ToShortDateString()),
-                new XElement("DueDate", document.DueDate.ToShortDateString()),
+                new XElement("IssueDate", document.IssueDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)),
+                new XElement("SellDate", document.SellDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)),
+                new XElement("DueDate", document.DueDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)),
                 new XElement("Paid", document.Paid),
                 new XElement("CorrectionID", document.CorrectionID)
             )
@@ -223,9 +224,9 @@ namespace FakturaMVVM.Models
             // rather than null.
             rekord.SetElementValue("Person", string.IsNullOrEmpty(document.Person) ? string.Empty : document.Person);
             rekord.SetElementValue("PaymentType", document.PaymentType);
-            rekord.SetElementValue("IssueDate", document.IssueDate.ToShortDateString());
-            rekord.SetElementValue("SellDate", document.SellDate.ToShortDateString());
-            rekord.SetElementValue("DueDate", document.DueDate.ToShortDateString());
+            rekord.SetElementValue("IssueDate", document.IssueDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+            rekord.SetElementValue("SellDate", document.SellDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+            rekord.SetElementValue("DueDate", document.DueDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
             rekord.SetElementValue("Paid", document.Paid);
 
             if(document.CorrectionID != null)

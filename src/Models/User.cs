@@ -112,12 +112,9 @@ namespace FakturaMVVM.Models
             }
         }
 
-        /// <summary>
-        /// Uses FullName as a format string, so braces in a name would make this throw.
-        /// </summary>
         public override string ToString()
         {
-            return string.Format(FullName);
+            return string.Format("{0}", FullName);
         }
     }
 }

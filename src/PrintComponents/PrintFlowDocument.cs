@@ -119,6 +119,9 @@ namespace FakturaMVVM.PrintComponents
             Views.PrintPreviewView printView = new Views.PrintPreviewView(doc.GetFixedDocumentSequence());
             printView.Owner = Application.Current.MainWindow;
             printView.ShowDialog();
+            doc.Close();
+            package.Close();
+            PackageStore.RemovePackage(uri);
         }
 
         /// <summary>

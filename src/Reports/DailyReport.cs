@@ -67,7 +67,7 @@ namespace FakturaMVVM.Reports
 
                 var p = new Paragraph(new Run($"{invoice.RowName}")
                 {
-                    FontFamily = new System.Windows.Media.FontFamily("Thaoma"),
+                    FontFamily = new System.Windows.Media.FontFamily("Tahoma"),
                     FontWeight = FontWeights.Bold,
                     FontSize = 16
                 });

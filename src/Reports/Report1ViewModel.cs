@@ -79,7 +79,7 @@ namespace FakturaMVVM.Reports
             // rows and a totals row group, in that order.
             foreach (var item in ReportItems)
             {
-                Paragraph partyHeader = new Paragraph(new Run(String.Format("{0} {1}", Properties.Resources.Year, item.RowName))) { FontFamily = new FontFamily("Thaoma"), FontWeight = FontWeights.Bold, FontSize = 16};
+                Paragraph partyHeader = new Paragraph(new Run(String.Format("{0} {1}", Properties.Resources.Year, item.RowName))) { FontFamily = new FontFamily("Tahoma"), FontWeight = FontWeights.Bold, FontSize = 16};
                 fd.Blocks.Add(partyHeader);
                 Table table = new Table() { TextAlignment = System.Windows.TextAlignment.Center, CellSpacing = 0 };
                 

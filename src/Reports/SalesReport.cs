@@ -76,7 +76,7 @@ namespace FakturaMVVM.Reports
                 // cells fall into columns WPF adds implicitly.
                 t.Columns.Add(new TableColumn { Width = new GridLength(8, GridUnitType.Star) });
                 t.Columns.Add(new TableColumn { Width = new GridLength(25, GridUnitType.Star) });
-                Paragraph p = new Paragraph(new Run(string.Format("{0}", ri.RowName)) {  FontFamily = new System.Windows.Media.FontFamily("Thaoma"), FontWeight = FontWeights.Bold, FontSize=16 });
+                Paragraph p = new Paragraph(new Run(string.Format("{0}", ri.RowName)) {  FontFamily = new System.Windows.Media.FontFamily("Tahoma"), FontWeight = FontWeights.Bold, FontSize=16 });
                 fd.Blocks.Add(p);
                 TableRowGroup groupHeadet = new TableRowGroup() { Background = Brushes.WhiteSmoke, FontWeight = FontWeights.Bold};
                 TableRow rowHeadet = new TableRow() { FontSize = 14, FontWeight = FontWeights.DemiBold };

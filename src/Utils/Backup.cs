@@ -17,7 +17,7 @@ namespace FakturaMVVM.Utils
                 // CreateFromDirectory throws if the destination file already exists, so an
                 // existing archive is deleted first; otherwise a folder named after today's short
                 // date is created under the backup path.
-                if (!File.Exists(fullPath)) Directory.CreateDirectory(Path.Combine(Properties.Settings.Default.UserBackupPath, DateTime.Today.ToShortDateString()));
+                if (!File.Exists(fullPath)) Directory.CreateDirectory(Path.Combine(Properties.Settings.Default.UserBackupPath, DateTime.Today.ToShortDateString().Replace('/', '-')));
                 else File.Delete(fullPath);
                 string source = FakturaSettings.AppPath;
                 string destination = fullPath;

@@ -73,9 +73,9 @@ namespace FakturaMVVM.ViewModels
                 return createBackup ?? (createBackup = new RelayCommand(param =>
                 {
                     // The target is BackupPath\<today's short date>\BackupFileName. The date
-                    // folder's name follows the current culture's short date pattern. Success is
-                    // reported only when Create returns true.
-                    if (Backup.Create(Path.Combine(BackupPath, DateTime.Today.ToShortDateString(), Settings.Default.BackupFileName)))
+                    // folder's name follows the current culture's short date pattern, slashes
+                    // made dashes. Success is reported only when Create returns true.
+                    if (Backup.Create(Path.Combine(BackupPath, DateTime.Today.ToShortDateString().Replace('/', '-'), Settings.Default.BackupFileName)))
                     {
                         MessageBox.Show(MessageResources.BackupOperationWasSuccesful, Resources.Message,
                             MessageBoxButtons.OK, MessageBoxIcon.Information);

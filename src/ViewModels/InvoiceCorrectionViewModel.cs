@@ -44,7 +44,7 @@ namespace FakturaMVVM.ViewModels
                 {
                     item.Number = ++cnt;
                 }
-                OnPropertyChanged("Items");
+                OnPropertyChanged("ParentProductItems");
             }
         }
 

@@ -47,7 +47,7 @@ namespace FakturaMVVM.ViewModels
                 {
                     item.Number = ++licznik;
                 }
-                OnPropertyChanged("Items");
+                OnPropertyChanged("ProductItems");
             }
         }
 

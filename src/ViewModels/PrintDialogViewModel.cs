@@ -176,10 +176,10 @@ namespace FakturaMVVM.ViewModels
                         AddError("EndPage", "Niepoprawny format");
                     }
 
-                    // Compares with StartPage through int.Parse, which throws when StartPage is
-                    // empty or not numeric; a non-numeric end value arrives here as 0 from
-                    // TryParse.
-                    if (dummy < int.Parse(StartPage))
+                    // Compares with StartPage only when it is a number; a non-numeric end value
+                    // arrives here as 0 from TryParse.
+                    int start;
+                    if (int.TryParse(StartPage, out start) && dummy < start)
                     {
                         AddError("EndPage", "Nieprawidłowy zakres stron");
                     }

@@ -187,9 +187,7 @@ namespace FakturaMVVM.ViewModels
                     Product.Price1 = Math.Round(grossPrice, 2);
                 }
 
-                // With empty text grossPrice stays 0, so the gross shown becomes 0 rather than
-                // null.
-                Gross1 = priceChanged(grossPrice);
+                Gross1 = priceChanged(Product.Price1);
 
                 // Trim runs after the empty check, so text made only of spaces fails the regex and
                 // is rejected.
@@ -221,7 +219,7 @@ namespace FakturaMVVM.ViewModels
                     Product.Price2 = Math.Round(grossPrice, 2);
                 }
 
-                Gross2 = priceChanged(grossPrice);
+                Gross2 = priceChanged(Product.Price2);
 
                 price2 = value.Trim();
                 OnPropertyChanged("Price2");
@@ -251,7 +249,7 @@ namespace FakturaMVVM.ViewModels
                     Product.Price3 = Math.Round(grossPrice, 2);
                 }
 
-                Gross3 = priceChanged(grossPrice);
+                Gross3 = priceChanged(Product.Price3);
 
                 price3 = value.Trim();
                 OnPropertyChanged("Price3");
@@ -283,7 +281,7 @@ namespace FakturaMVVM.ViewModels
                     Product.Price4 = Math.Round(grossPrice, 2);
                 }
 
-                Gross4 = priceChanged(grossPrice);
+                Gross4 = priceChanged(Product.Price4);
 
                 price4 = value.Trim();
                 OnPropertyChanged("Price4");

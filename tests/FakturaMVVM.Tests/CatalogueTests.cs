@@ -78,6 +78,12 @@ namespace FakturaMVVM.Tests
         }
 
         [Fact]
+        public void ClearedPriceTextConvertsBackToNoPrice()
+        {
+            Assert.Null(new Converters.PriceConverter().ConvertBack("", typeof(decimal?), null, null));
+        }
+
+        [Fact]
         public void TypeFilterListsServicesOrProducts()
         {
             Product service = AddProduct("Repair " + tag, "1", "R");

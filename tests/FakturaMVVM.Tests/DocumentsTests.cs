@@ -1,7 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows;
 using FakturaMVVM.Models;
 using FakturaMVVM.Models.Components;
@@ -93,6 +95,18 @@ namespace FakturaMVVM.Tests
             var savedItems = saved.LoadDocumentItemsCollection().ToList();
             Assert.Equal(new[] { 2, 3 }, savedItems.Select(i => i.Quantity));
             Assert.Equal(new[] { 24.6m, 9.225m }, savedItems.Select(i => i.GrossAmount));
+        }
+
+        [Fact]
+        public void DatesSavedUnderOneRegionalFormatAreReadUnderAnother()
+        {
+            TestData.UnderCultureAlone("en-US", () =>
+            {
+                var invoice = AddDocument<Invoice>(AddCustomer("Docs Dates " + Guid.NewGuid().ToString("N")), new DateTime(2024, 12, 3));
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("pl-PL");
+                Document loaded = FakturaModel.Current.Documents.Load(invoice.ID);
+                Assert.Equal(new[] { new DateTime(2024, 12, 3), new DateTime(2024, 12, 3), new DateTime(2024, 12, 17) }, new[] { loaded.IssueDate, loaded.SellDate, loaded.DueDate });
+            });
         }
 
         [Fact]

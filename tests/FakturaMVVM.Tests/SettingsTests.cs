@@ -163,7 +163,7 @@ namespace FakturaMVVM.Tests
             {
                 AppSettings.Default.UserBackupPath = Path.Combine(TestData.Folder, "backup9");
                 // The path BackupViewModel.CreateBackup and App.OnExit give.
-                string archive = Path.Combine(AppSettings.Default.UserBackupPath, DateTime.Today.ToShortDateString(), AppSettings.Default.BackupFileName);
+                string archive = Path.Combine(AppSettings.Default.UserBackupPath, DateTime.Today.ToShortDateString().Replace('/', '-'), AppSettings.Default.BackupFileName);
                 Assert.True(Backup.Create(archive));
 
                 var files = Directory.GetFiles(FakturaSettings.AppPath, "*", SearchOption.AllDirectories)

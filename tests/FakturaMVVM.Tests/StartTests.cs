@@ -141,7 +141,7 @@ namespace FakturaMVVM.Tests
             {
                 Users users = FakturaModel.Current.Users;
                 users.GetUsers.Add(new User { FullName = "Bob Clerk", Name = "bob", Password = "pw-b" });
-                users.GetUsers.Add(new User { FullName = "Cid Former", Name = "cid", Password = "pw-c", IsActive = false });
+                users.GetUsers.Add(new User { FullName = "Cid {Former}", Name = "cid", Password = "pw-c", IsActive = false });
                 Assert.Equal(new[] { 1, 2, 3 }, users.GetUsers.Select(u => u.ID));
                 users.SaveChanges();
             }, () =>
@@ -150,7 +150,7 @@ namespace FakturaMVVM.Tests
                 User bob = users.GetUsers.Single(u => u.ID == 2);
                 User cid = users.GetUsers.Single(u => u.ID == 3);
                 Assert.Equal(new object[] { "Bob Clerk", "bob", "pw-b", true, false }, new object[] { bob.FullName, bob.Name, bob.Password, bob.IsActive, bob.Admin });
-                Assert.Equal(new object[] { "cid", "pw-c", false }, new object[] { cid.Name, cid.Password, cid.IsActive });
+                Assert.Equal(new object[] { "cid", "pw-c", false, "Cid {Former}" }, new object[] { cid.Name, cid.Password, cid.IsActive, cid.ToString() });
 
                 users.GetUsers.Add(new User { FullName = "Dee New", Name = "dee", Password = "pw-d" });
                 Assert.Equal(4, users.GetUsers.Last().ID);

@@ -62,8 +62,7 @@ namespace FakturaMVVM.Tests
         }
 
         /// <summary>
-        /// Runs a test under another culture with only its own documents in the store, since the
-        /// dates that other tests stored as text can't all be read under that culture. Afterwards
+        /// Runs a test under another culture with only its own documents in the store. Afterwards
         /// the store and the culture are as they were.
         /// </summary>
         public static void UnderCultureAlone(string culture, Action test)
