@@ -61,9 +61,8 @@ namespace FakturaMVVM.Tests
         }
 
         /// <summary>
-        /// An earlier document whose date text sorts after the new date's text still counts: a
-        /// later month under day-first en-GB, a later day under unpadded month-first en-US. Days
-        /// stay below 13 so the stored dates parse in any culture.
+        /// An earlier document whose short date sorts after the new date's still counts: a later
+        /// month under day-first en-GB, a later day under unpadded month-first en-US.
         /// </summary>
         [Theory]
         [InlineData("en-GB", DocumentTypes.Invoice, 1, "2037-01-10", "2037-02-05", "2037/2")]

@@ -178,10 +178,8 @@ namespace FakturaMVVM.Tests
         }
 
         /// <summary>
-        /// Dates are stored as short date text of the culture; under a day-first one the range
-        /// keeps both end days and nothing outside them. Other tests' documents were written under
-        /// another culture and can't be read under this one, so the store holds only this test's
-        /// documents meanwhile; they go again with the culture.
+        /// Under a day-first culture the range keeps both end days and nothing outside them. The
+        /// store holds only this test's documents meanwhile; they go again with the culture.
         /// </summary>
         [Fact]
         public void DateRangeKeepsBothEndDaysUnderDayFirstCulture()
