@@ -147,7 +147,7 @@ namespace FakturaMVVM.ViewModels
         {
             if (SelectedIndex == 0)
             {
-                IPrintFlowDocument = new FakturaMVVM.Reports.Report1ViewModel(this);
+                IPrintFlowDocument = new FakturaMVVM.Reports.MonthlyReport(this);
             }
             else if (SelectedIndex == 1)
             {

@@ -114,7 +114,7 @@ namespace FakturaMVVM.Tests
                 "2041: 4 0 750.00 112.50 862.50 678.00 184.50",
                 Month(3) + ": 2 0 400.00 77.00 477.00 354.00 123.00",
                 Month(4) + ": 2 0 350.00 35.50 385.50 324.00 61.50",
-            }, Rows(new Report1ViewModel(Range(2041, 2041))));
+            }, Rows(new MonthlyReport(Range(2041, 2041))));
         }
 
         [Fact]
@@ -164,7 +164,7 @@ namespace FakturaMVVM.Tests
         /// the month rows and in their detail rows alike.
         /// </summary>
         [Theory]
-        [InlineData(typeof(Report1ViewModel))]
+        [InlineData(typeof(MonthlyReport))]
         [InlineData(typeof(DailyReport))]
         [InlineData(typeof(SalesReport))]
         [InlineData(typeof(CustomersReport))]
@@ -189,7 +189,7 @@ namespace FakturaMVVM.Tests
                 var days = new[] { new DateTime(2042, 1, 31), new DateTime(2042, 2, 1), new DateTime(2042, 2, 12), new DateTime(2042, 2, 28), new DateTime(2042, 3, 1) };
                 var ids = days.Select(d => Add(new Invoice(), alpha, d, false, (p23, 1, 10m, 12.3m)).ID).ToArray();
 
-                var report = new Report1ViewModel(new ReportsViewModel { DateFrom = new DateTime(2042, 2, 1), DateTo = new DateTime(2042, 2, 28) });
+                var report = new MonthlyReport(new ReportsViewModel { DateFrom = new DateTime(2042, 2, 1), DateTo = new DateTime(2042, 2, 28) });
 
                 Assert.Equal(ids.Skip(1).Take(3), report.BaseQuerry.Select(r => r.ID));
             });

@@ -11,14 +11,14 @@ using System.Windows.Media;
 
 namespace FakturaMVVM.Reports
 {
-    public class Report1ViewModel : ReportBase, IPrintFlowDocument
+    public class MonthlyReport : ReportBase, IPrintFlowDocument
     {
         IEnumerable<ReportItem> ReportItems;
         private FlowDocument FlowReport { get; set; }
 
         public string FileDialogFileName { get { return Properties.Resources.Monthly; } }
 
-        public Report1ViewModel(IFilter filter)
+        public MonthlyReport(IFilter filter)
             :base(filter)
         {
             // This query is deferred, so every enumeration reruns it, including the GetDetailItems
