@@ -20,7 +20,6 @@ namespace FakturaMVVM.Models
         static XDocument documentItemXML;
         public XDocument DocumentItemXML { get { return documentItemXML; } }
 
-        //STEP 1
         //Static creator - we must set value of lastId for running code
         static DocumentItemsXML()
         {
@@ -69,7 +68,6 @@ namespace FakturaMVVM.Models
 //          <TaxAmount></TaxAmount>
 //          </DocumentItem>
 
-        //STEP 2
         //New register
         /// <summary>
         /// Assigns the next ID to the item.
@@ -94,7 +92,6 @@ namespace FakturaMVVM.Models
                 );
         }
 
-        //STEP 3
         //Read information
         public IEnumerable<DocumentItem> Load()
         {
@@ -120,7 +117,6 @@ namespace FakturaMVVM.Models
             return Load().Where(s => s.DocumentID == documentID);
         }
 
-        //STEP 5
         /// <summary>
         /// Remove document item
         /// </summary>
@@ -137,7 +133,6 @@ namespace FakturaMVVM.Models
             }
         }
 
-        //STEP 4
         /// <summary>
         /// Update of document item
         /// </summary>
@@ -159,7 +154,6 @@ namespace FakturaMVVM.Models
             rekord.SetElementValue("TaxAmount", item.TaxAmount);
         }
 
-        //STEP 6
         public void SaveChanges()
         {
             DocumentItemXML.Save(path);

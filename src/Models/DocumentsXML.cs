@@ -24,7 +24,6 @@ namespace FakturaMVVM.Models
 
         public XDocument DocumentXML { get { return documentXML; }}
 
-        //STEP 1
         //Static creator - we must set value of lastId for running code
         static DocumentsXML()
         {
@@ -77,7 +76,6 @@ namespace FakturaMVVM.Models
 //          
 //
 
-        //STEP 2
         //New register
         // Dates are written as yyyy-MM-dd, which DateTime.Parse reads under any regional format.
         public void Add(Document document, bool saveChanges = false)
@@ -108,7 +106,6 @@ namespace FakturaMVVM.Models
             }
         }
 
-        //STEP 3
         //Read information
         public IEnumerable<Document> Load()
         {
@@ -134,7 +131,6 @@ namespace FakturaMVVM.Models
                        };
         }
 
-        //STEP 3
         public Document Load(int Id)
         {
             // Single throws when no document, or more than one, has this ID.
@@ -199,7 +195,6 @@ namespace FakturaMVVM.Models
             return doc;
         }
 
-        //STEP 4
         public void Update(Document document, bool saveChanges = false)
         {
             // Matching compares text, so the stored ID must be written exactly as int.ToString()
@@ -254,7 +249,6 @@ namespace FakturaMVVM.Models
             SaveChanges();
         }
 
-        //STEP 5
         public void Remove(Document document, bool saveChanges = false)
         {
             //Removing all items of document (records in DocumentItems.xml)
