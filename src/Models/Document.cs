@@ -53,15 +53,15 @@ namespace FakturaMVVM.Models
             get
             {
                 // 1, 2 and 3 are the only known type codes; any other value is Undefined.
-                if (this.TypeID == 1)
+                if (this.TypeID == (int)DocumentTypes.Invoice)
                 {
                     return DocumentTypes.Invoice;
                 }
-                else if (this.TypeID == 2)
+                else if (this.TypeID == (int)DocumentTypes.Correction)
                 {
                     return DocumentTypes.Correction;
                 }
-                else if (this.TypeID == 3)
+                else if (this.TypeID == (int)DocumentTypes.Proforma)
                 {
                     return DocumentTypes.Proforma;
                 }

@@ -157,15 +157,15 @@ namespace FakturaMVVM.Models
         private Document LoadDocumentType(Document item)
         {
             Document doc;
-            if (item.TypeID == 1)
+            if (item.TypeID == (int)DocumentTypes.Invoice)
             {
                 doc = new Invoice();
             }
-            else if (item.TypeID == 2)
+            else if (item.TypeID == (int)DocumentTypes.Correction)
             {
                 doc = new Correction();
             }
-            else if (item.TypeID == 3)
+            else if (item.TypeID == (int)DocumentTypes.Proforma)
             {
                 doc = new Proforma();
             }

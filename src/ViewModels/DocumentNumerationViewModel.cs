@@ -35,11 +35,11 @@ namespace FakturaMVVM.ViewModels
             }
             if (documentType == DocumentTypes.Correction)
             {
-                prefix = FakturaSettings.DocumentSettings.GetPrefixByID(2);
+                prefix = FakturaSettings.DocumentSettings.GetPrefixByID((int)DocumentTypes.Correction);
             }
             else if (documentType == DocumentTypes.Proforma)
             { 
-                prefix = FakturaSettings.DocumentSettings.GetPrefixByID(3);
+                prefix = FakturaSettings.DocumentSettings.GetPrefixByID((int)DocumentTypes.Proforma);
             }
             else if (documentType == DocumentTypes.Invoice)
             {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using FakturaMVVM.Utils;
 using System.Windows;
 using FakturaMVVM.Models.Components;
+using FakturaMVVM.Models.Settings;
 
 namespace FakturaMVVM.ViewModels
 {
@@ -172,7 +173,7 @@ namespace FakturaMVVM.ViewModels
         {
             get
             {
-                 if (Document != null && Document.PaymentType == 2 )
+                 if (Document != null && Document.PaymentType == (int)PaymentTypes.Transfer)
                      return Visibility.Visible;
                  return Visibility.Collapsed;
             }
@@ -240,7 +241,7 @@ namespace FakturaMVVM.ViewModels
             PlaceOfIssue = FakturaSettings.DocumentSettings.PlaceFromCompany ? FakturaModel.CompanyData.City : FakturaSettings.DocumentSettings.OtherPlaceName;
             Outstanding = AmountCurrency;
 
-            if (Document.PaymentType == 2)
+            if (Document.PaymentType == (int)PaymentTypes.Transfer)
             {
                 BankAccount account = FakturaModel.CompanyData.BankAccounts.FirstOrDefault(s => s.IsDefault);
                 if (account == null)

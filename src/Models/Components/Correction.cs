@@ -17,7 +17,7 @@ namespace FakturaMVVM.Models.Components
     {
         public Correction()
         {
-            TypeID = 2;
+            TypeID = (int)DocumentTypes.Correction;
         }
 
         public override DocumentTypes DocumentType
@@ -61,7 +61,7 @@ namespace FakturaMVVM.Models.Components
             string newDocumentNumber;
 
             var dates = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")
-                .Where(c => c.Element("TypeID").Value == 2.ToString()
+                .Where(c => c.Element("TypeID").Value == ((int)DocumentTypes.Correction).ToString()
                 && DateTime.Parse(c.Element("IssueDate").Value) <= date
                 && (regex.IsMatch(c.Element("Number").Value) ||
                     regexInvert.IsMatch(c.Element("Number").Value)))
@@ -97,7 +97,7 @@ namespace FakturaMVVM.Models.Components
             string newDocumentNumber;
 
             var dates = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")
-                .Where(c => c.Element("TypeID").Value == 2.ToString()
+                .Where(c => c.Element("TypeID").Value == ((int)DocumentTypes.Correction).ToString()
                 && DateTime.Parse(c.Element("IssueDate").Value) <= date
                 && (regex.IsMatch(c.Element("Number").Value) ||
                     regexInvert.IsMatch(c.Element("Number").Value)))

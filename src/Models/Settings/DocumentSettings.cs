@@ -55,11 +55,11 @@ namespace FakturaMVVM.Models.Settings
         /// <param name="id">Document type ID</param>
         public string GetPrefixByID(int id)
         {
-            if (id == 1)
+            if (id == (int)DocumentTypes.Invoice)
                 return InvoicePrefix;
-            if (id == 2)
+            if (id == (int)DocumentTypes.Correction)
                 return CorrectionPrefix;
-            if (id == 3)
+            if (id == (int)DocumentTypes.Proforma)
                 return ProformaPrefix;
             return string.Empty;
         }
