@@ -106,7 +106,7 @@ namespace FakturaMVVM.Utils
         public static bool isFormat(string str)
         {
             // Four digits, slash, one or two digits, anchored at both ends, e.g. "2024/7".
-            Regex regex = new Regex($"{@"^\d{4}/\d{1,2}$"}");
+            Regex regex = new Regex(@"^\d{4}/\d{1,2}$");
             return regex.IsMatch(str);
         }
 
@@ -165,7 +165,7 @@ namespace FakturaMVVM.Utils
         public static bool isFormat(string str)
         {
             // One or two digits, slash, four digits, anchored at both ends, e.g. "7/2024".
-            Regex regex = new Regex($"{@"^\d{1,2}/\d{4}$"}");
+            Regex regex = new Regex(@"^\d{1,2}/\d{4}$");
             return regex.IsMatch(str);
         }
 
@@ -206,7 +206,7 @@ namespace FakturaMVVM.Utils
         {
             // No end anchor, so trailing text after the third group still matches, e.g.
             // "5/3/2024/x". Up to four digits in the last group.
-            Regex regex = new Regex($"{@"^\d{1,2}/\d{1,2}/\d{1,4}"}");
+            Regex regex = new Regex(@"^\d{1,2}/\d{1,2}/\d{1,4}");
             return regex.IsMatch(str);
         }
 
@@ -247,7 +247,7 @@ namespace FakturaMVVM.Utils
         {
             // A leading group of up to four digits keeps "2024/3/5" here rather than in Format3,
             // whose first group allows at most two. No end anchor, so trailing text still matches.
-            Regex regex = new Regex($"{@"^\d{1,4}/\d{1,2}/\d{1,2}"}");
+            Regex regex = new Regex(@"^\d{1,4}/\d{1,2}/\d{1,2}");
             return regex.IsMatch(str);
         }
 

@@ -85,7 +85,7 @@ namespace FakturaMVVM.ViewModels
                 {
                     c_clearDateFromFilter = new RelayCommand(param =>
                     {
-                        DateFrom = (DateTime?)null;
+                        DateFrom = null;
                     }, param => true);
                 }
                 return c_clearDateFromFilter;
@@ -101,7 +101,7 @@ namespace FakturaMVVM.ViewModels
                 {
                     c_clearDateToFilter = new RelayCommand(param =>
                     {
-                        DateTo = (DateTime?)null;
+                        DateTo = null;
                     }, param => true);
                 }
                 return c_clearDateToFilter;

@@ -56,8 +56,8 @@ namespace FakturaMVVM.Models.Components
         public override string GetNextDocumentNumberYear(DateTime date, bool invert)
         {
             // Normal form ends with year/N; the inverted form is N/year/.
-            Regex regex = new Regex(string.Format("{0}", date.Year + @"/\d+$"));
-            Regex regexInvert = new Regex(string.Format("{0}", @"^\d+/" + date.Year + @"/"));
+            Regex regex = new Regex(date.Year + @"/\d+$");
+            Regex regexInvert = new Regex(@"^\d+/" + date.Year + @"/");
             string newDocumentNumber;
 
             var dates = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")
@@ -92,8 +92,8 @@ namespace FakturaMVVM.Models.Components
         /// </summary>
         public override string GetDocumentNumberMonthYear(DateTime date, bool invert)
         {
-            Regex regex = new Regex(string.Format("{0}", @"\b" + date.Year + @"/" + date.Month + @"/"));
-            Regex regexInvert = new Regex(string.Format("{0}", @"\b" + date.Month + @"/" + date.Year + "$"));
+            Regex regex = new Regex(@"\b" + date.Year + @"/" + date.Month + @"/");
+            Regex regexInvert = new Regex(@"\b" + date.Month + @"/" + date.Year + "$");
             string newDocumentNumber;
 
             var dates = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")

@@ -81,7 +81,7 @@ namespace FakturaMVVM.Models.Settings
                     taxRates = new string[]{ "20", "5", "0" };
                 // Returns a sorted copy by numeric value, e.g. 20, 5, 0 becomes 0, 5, 20; a
                 // non-integer rate makes this throw.
-                return taxRates.OrderBy(s => int.Parse(s)).Select(c => c.ToString()).ToArray();
+                return taxRates.OrderBy(s => int.Parse(s)).ToArray();
             }
             set {
                 taxRates = value;
