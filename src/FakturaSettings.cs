@@ -250,7 +250,7 @@ namespace FakturaMVVM
         {
             get
             {
-                paymentTypes2 = new List<PaymentType>
+                paymentTypes = new List<PaymentType>
                 {
                     new PaymentType {ID = 1, Name = FakturaMVVM.Properties.InvoiceResources.Cash},
                     new PaymentType {ID = 2, Name = FakturaMVVM.Properties.InvoiceResources.Transfer},
@@ -258,11 +258,11 @@ namespace FakturaMVVM
                     new PaymentType {ID = 4, Name = "Cash on Delivery"},
                     new PaymentType {ID = 5, Name = "Check"}
                 };
-                return paymentTypes2;
+                return paymentTypes;
             }
         }
 
-        static IList<PaymentType> paymentTypes2;
+        static IList<PaymentType> paymentTypes;
         #endregion
 
         #region PaymentTerms

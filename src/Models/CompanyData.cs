@@ -126,8 +126,8 @@ namespace FakturaMVVM.Models
                 if (xmlElements.Any())
                 {
                     element = xmlElements.First();
-                    // Also updates the static counter that CreateNew bumps for the next company
-                    // ID.
+                    // companyID here is the parameter, which hides the static counter that CreateNew
+                    // bumps; the counter is left as it is.
                     ID = companyID = int.Parse(element.Element("ID").Value);
                     Name = element.Element("Name").Value;
                     Nip = element.Element("Nip").Value;

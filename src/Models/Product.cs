@@ -31,9 +31,9 @@ namespace FakturaMVVM.Models
         private decimal? priceChanged(decimal? value)
         {
             decimal rate = decimal.Parse(this.Rate);
-            decimal? gross = value * (rate * 0.01M);
+            decimal? tax = value * (rate * 0.01M);
 
-            return value + gross;
+            return value + tax;
         }
 
         public override string ToString()

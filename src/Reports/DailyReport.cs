@@ -57,7 +57,7 @@ namespace FakturaMVVM.Reports
         {
             fd.Blocks.Add(new Paragraph(new Run(Properties.Resources.Daily)) { FontSize = 16 });
 
-            foreach (var invoice in ReportItems)
+            foreach (var monthRow in ReportItems)
             {
                 Table t = new Table()
                 {
@@ -65,7 +65,7 @@ namespace FakturaMVVM.Reports
                     CellSpacing = 0
                 };
 
-                var p = new Paragraph(new Run($"{invoice.RowName}")
+                var p = new Paragraph(new Run($"{monthRow.RowName}")
                 {
                     FontFamily = new System.Windows.Media.FontFamily("Tahoma"),
                     FontWeight = FontWeights.Bold,
@@ -90,7 +90,7 @@ namespace FakturaMVVM.Reports
 
                 // Each day row goes into its own row group, added after the header. Day amounts
                 // use N2 without a currency symbol, while month and overall totals use C2.
-                foreach (var item in invoice.Details)
+                foreach (var item in monthRow.Details)
                 {
                     TableRowGroup tropGroup = new TableRowGroup();
                     TableRow itemRow = new TableRow();
@@ -112,12 +112,12 @@ namespace FakturaMVVM.Reports
                 // An empty first cell keeps the summary figures under the same columns as the
                 // header.
                 summaryRow.Cells.Add(new TableCell(new Paragraph(new Run())));
-                summaryRow.Cells.Add(new TableCell(new Paragraph(new Run(invoice.InvoicesCount.ToString()))) { BorderThickness = new Thickness(0, 2, 0, 0) });
-                summaryRow.Cells.Add(new TableCell(new Paragraph(new Run(invoice.SubTotal.ToString("C2", FakturaSettings.GetCultureInfo)))) { BorderThickness = new Thickness(0, 2, 0, 0) });
-                summaryRow.Cells.Add(new TableCell(new Paragraph(new Run(invoice.Tax.ToString("C2", FakturaSettings.GetCultureInfo)))) { BorderThickness = new Thickness(0, 2, 0, 0) });
-                summaryRow.Cells.Add(new TableCell(new Paragraph(new Run(invoice.Total.ToString("C2", FakturaSettings.GetCultureInfo)))) { BorderThickness = new Thickness(0, 2, 0, 0) });
-                summaryRow.Cells.Add(new TableCell(new Paragraph(new Run(invoice.Payments.ToString("C2", FakturaSettings.GetCultureInfo)))) { BorderThickness = new Thickness(0, 2, 0, 0) });
-                summaryRow.Cells.Add(new TableCell(new Paragraph(new Run(invoice.Balance.ToString("C2", FakturaSettings.GetCultureInfo)))) { BorderThickness = new Thickness(0, 2, 0, 0) });
+                summaryRow.Cells.Add(new TableCell(new Paragraph(new Run(monthRow.InvoicesCount.ToString()))) { BorderThickness = new Thickness(0, 2, 0, 0) });
+                summaryRow.Cells.Add(new TableCell(new Paragraph(new Run(monthRow.SubTotal.ToString("C2", FakturaSettings.GetCultureInfo)))) { BorderThickness = new Thickness(0, 2, 0, 0) });
+                summaryRow.Cells.Add(new TableCell(new Paragraph(new Run(monthRow.Tax.ToString("C2", FakturaSettings.GetCultureInfo)))) { BorderThickness = new Thickness(0, 2, 0, 0) });
+                summaryRow.Cells.Add(new TableCell(new Paragraph(new Run(monthRow.Total.ToString("C2", FakturaSettings.GetCultureInfo)))) { BorderThickness = new Thickness(0, 2, 0, 0) });
+                summaryRow.Cells.Add(new TableCell(new Paragraph(new Run(monthRow.Payments.ToString("C2", FakturaSettings.GetCultureInfo)))) { BorderThickness = new Thickness(0, 2, 0, 0) });
+                summaryRow.Cells.Add(new TableCell(new Paragraph(new Run(monthRow.Balance.ToString("C2", FakturaSettings.GetCultureInfo)))) { BorderThickness = new Thickness(0, 2, 0, 0) });
                 // The top border thickness is set only on the figure cells, so the blank first
                 // cell gets no visible line.
                 foreach (TableCell cell in summaryRow.Cells)

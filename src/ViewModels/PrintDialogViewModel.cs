@@ -167,9 +167,9 @@ namespace FakturaMVVM.ViewModels
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    int dummy = 0;
+                    int end = 0;
 
-                    bool isNumeric = int.TryParse(value, out dummy);
+                    bool isNumeric = int.TryParse(value, out end);
 
                     if (!isNumeric)
                     {
@@ -179,7 +179,7 @@ namespace FakturaMVVM.ViewModels
                     // Compares with StartPage only when it is a number; a non-numeric end value
                     // arrives here as 0 from TryParse.
                     int start;
-                    if (int.TryParse(StartPage, out start) && dummy < start)
+                    if (int.TryParse(StartPage, out start) && end < start)
                     {
                         AddError("EndPage", "Nieprawidłowy zakres stron");
                     }

@@ -169,8 +169,8 @@ namespace FakturaMVVM.ViewModels
             get { return price1; }
             set
             {
-                decimal grossPrice = new decimal(0.0);
-                if (!checkIfAllowed(value, out grossPrice))
+                decimal netPrice = new decimal(0.0);
+                if (!checkIfAllowed(value, out netPrice))
                 {
                     if (value != "")
                     {
@@ -184,7 +184,7 @@ namespace FakturaMVVM.ViewModels
                 }
                 else
                 {
-                    Product.Price1 = Math.Round(grossPrice, 2);
+                    Product.Price1 = Math.Round(netPrice, 2);
                 }
 
                 Gross1 = priceChanged(Product.Price1);
@@ -201,8 +201,8 @@ namespace FakturaMVVM.ViewModels
             get { return price2; }
             set
             {
-                decimal grossPrice = new decimal(0.0);
-                if (!checkIfAllowed(value, out grossPrice))
+                decimal netPrice = new decimal(0.0);
+                if (!checkIfAllowed(value, out netPrice))
                 {
                     if (value != "")
                     {
@@ -216,7 +216,7 @@ namespace FakturaMVVM.ViewModels
                 }
                 else
                 {
-                    Product.Price2 = Math.Round(grossPrice, 2);
+                    Product.Price2 = Math.Round(netPrice, 2);
                 }
 
                 Gross2 = priceChanged(Product.Price2);
@@ -231,8 +231,8 @@ namespace FakturaMVVM.ViewModels
             get { return price3; }
             set
             {
-                decimal grossPrice = new decimal(0.0);
-                if (!checkIfAllowed(value, out grossPrice))
+                decimal netPrice = new decimal(0.0);
+                if (!checkIfAllowed(value, out netPrice))
                 {
                     if (value != "")
                     {
@@ -246,7 +246,7 @@ namespace FakturaMVVM.ViewModels
                 }
                 else
                 {
-                    Product.Price3 = Math.Round(grossPrice, 2);
+                    Product.Price3 = Math.Round(netPrice, 2);
                 }
 
                 Gross3 = priceChanged(Product.Price3);
@@ -262,8 +262,8 @@ namespace FakturaMVVM.ViewModels
             set
             {
 
-                decimal grossPrice = new decimal(0.0);
-                if (!checkIfAllowed(value, out grossPrice))
+                decimal netPrice = new decimal(0.0);
+                if (!checkIfAllowed(value, out netPrice))
                 {
                     if (value != "")
                     {
@@ -278,7 +278,7 @@ namespace FakturaMVVM.ViewModels
                 }
                 else
                 {
-                    Product.Price4 = Math.Round(grossPrice, 2);
+                    Product.Price4 = Math.Round(netPrice, 2);
                 }
 
                 Gross4 = priceChanged(Product.Price4);
@@ -510,7 +510,7 @@ namespace FakturaMVVM.ViewModels
         /// Accepts digits with an optional culture decimal separator followed by up to two digits,
         /// e.g. "12", "12,5" or "12,50" where the separator is a comma; "12," also passes.
         /// </summary>
-        private bool checkIfAllowed(string value, out decimal gross)
+        private bool checkIfAllowed(string value, out decimal price)
         {
             decimal sampleDecimal = 2.2m;
 
@@ -518,7 +518,7 @@ namespace FakturaMVVM.ViewModels
             // the two digits.
             string decimalSeparator = sampleDecimal.ToString(FakturaSettings.GetCultureInfo).Substring(1, 1);
 
-            decimal.TryParse(value, System.Globalization.NumberStyles.Any, FakturaSettings.GetCultureInfo, out gross);
+            decimal.TryParse(value, System.Globalization.NumberStyles.Any, FakturaSettings.GetCultureInfo, out price);
             Regex regex = new Regex(@"^[0-9]+(\" + decimalSeparator + "([0-9]{1,2})?)?$");
 
             return regex.IsMatch(value);

@@ -146,7 +146,7 @@ namespace FakturaMVVM.ViewModels
         }
         #endregion
 
-        #region c_ss_So_saveButton
+        #region c_saveButton
         private ICommand c_saveCommand;
         public ICommand SaveCommand
         {

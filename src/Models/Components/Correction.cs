@@ -60,7 +60,7 @@ namespace FakturaMVVM.Models.Components
             Regex regexInvert = new Regex(@"^\d+/" + date.Year + @"/");
             string newDocumentNumber;
 
-            var dates = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")
+            var numbers = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")
                 .Where(c => c.Element("TypeID").Value == ((int)DocumentTypes.Correction).ToString()
                 && DateTime.Parse(c.Element("IssueDate").Value) <= date
                 && (regex.IsMatch(c.Element("Number").Value) ||
@@ -71,16 +71,16 @@ namespace FakturaMVVM.Models.Components
                 })
                 .OrderByDescending(s => numberOrder(s.Number)).ToList();
 
-            if (!dates.Any())
+            if (!numbers.Any())
             {
                 newDocumentNumber = string.Format("{0}/{1}/1", FakturaSettings.DocumentSettings.CorrectionPrefix, date.Year);
             }
             else
             {
                 // E.g. C/2024/7 becomes C/2024/8; the year is taken from the stored number.
-                string[] aa = dates.FirstOrDefault().Number.Split(new char[] { '/' });
-                int number = int.Parse(aa[2].ToString()) + 1;
-                newDocumentNumber = string.Format("{0}/{1}/{2}", FakturaSettings.DocumentSettings.CorrectionPrefix, aa[1], number);
+                string[] parts = numbers.FirstOrDefault().Number.Split(new char[] { '/' });
+                int number = int.Parse(parts[2]) + 1;
+                newDocumentNumber = string.Format("{0}/{1}/{2}", FakturaSettings.DocumentSettings.CorrectionPrefix, parts[1], number);
             }
             if (invert)
                 newDocumentNumber = reverseYearFormat(newDocumentNumber);
@@ -96,7 +96,7 @@ namespace FakturaMVVM.Models.Components
             Regex regexInvert = new Regex(@"\b" + date.Month + @"/" + date.Year + "$");
             string newDocumentNumber;
 
-            var dates = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")
+            var numbers = FakturaModel.Current.Documents.DocumentXML.Root.Elements("Document")
                 .Where(c => c.Element("TypeID").Value == ((int)DocumentTypes.Correction).ToString()
                 && DateTime.Parse(c.Element("IssueDate").Value) <= date
                 && (regex.IsMatch(c.Element("Number").Value) ||
@@ -107,16 +107,16 @@ namespace FakturaMVVM.Models.Components
                 })
                 .OrderByDescending(s => numberOrder(s.Number)).ToList();
 
-            if (!dates.Any())
+            if (!numbers.Any())
             {
                 newDocumentNumber = string.Format("{0}/{1}/{2}/1", FakturaSettings.DocumentSettings.CorrectionPrefix, date.Year, date.Month);
             }
             else
             {
-                string[] aa = dates.FirstOrDefault().Number.Split(new char[] { '/' });
+                string[] parts = numbers.FirstOrDefault().Number.Split(new char[] { '/' });
                 // E.g. C/2024/3/4 becomes C/2024/3/5.
-                int number = int.Parse(aa[3].ToString()) + 1;
-                newDocumentNumber = string.Format("{0}/{1}/{2}/{3}", FakturaSettings.DocumentSettings.CorrectionPrefix, aa[1], aa[2], number);
+                int number = int.Parse(parts[3]) + 1;
+                newDocumentNumber = string.Format("{0}/{1}/{2}/{3}", FakturaSettings.DocumentSettings.CorrectionPrefix, parts[1], parts[2], number);
             }
             if (invert)
                 newDocumentNumber = reverseMonthYearFormat(newDocumentNumber);

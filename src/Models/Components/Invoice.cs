@@ -39,7 +39,7 @@ namespace FakturaMVVM.Models.Components
         /// </summary>
         public Correction CreateCorrection()
         {
-            Correction Correction = new Correction()
+            Correction correction = new Correction()
             {
                  TypeID = (int)DocumentTypes.Correction,
                  UserID = this.UserID,
@@ -57,9 +57,9 @@ namespace FakturaMVVM.Models.Components
 
             // Numbering uses today's date, not the copied IssueDate, so the correction joins the
             // series for the current period.
-            Correction.Number = Utils.Numeration.GetNumeration(Correction, DateTime.Today).GetNumber;
+            correction.Number = Utils.Numeration.GetNumeration(correction, DateTime.Today).GetNumber;
 
-            return Correction;
+            return correction;
         }
 
         /// <summary>
