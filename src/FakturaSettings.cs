@@ -296,8 +296,8 @@ namespace FakturaMVVM
 
         public static void MainWindowTitle()
         {
-            var assemblyVersion = Assembly.GetExecutingAssembly();
-            var version = assemblyVersion.GetName().Version;
+            var assembly = Assembly.GetExecutingAssembly();
+            var version = assembly.GetName().Version;
 
             AssemblyTitleAttribute assemblyTitle = (AssemblyTitleAttribute)Attribute.GetCustomAttributes(Assembly.GetExecutingAssembly(), typeof(AssemblyTitleAttribute), false)[0];
 

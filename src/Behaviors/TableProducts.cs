@@ -37,8 +37,8 @@ namespace FakturaMVVM.Behaviors
         /// </summary>
         private static void FillRows(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var obj = ((TableProducts)d);
-            var table = ((TableProducts)d).AssociatedObject;
+            var behavior = (TableProducts)d;
+            var table = behavior.AssociatedObject;
 
             if (table != null)
             {
@@ -46,13 +46,13 @@ namespace FakturaMVVM.Behaviors
                 // no columns removed.
                 if(table.Name == "tableProducts")
                 {
-                    removeColumns(table, obj.UnitsVisible, "Units", "UnitsCell");
+                    removeColumns(table, behavior.UnitsVisible, "Units", "UnitsCell");
                     removeColumns(table, FakturaSettings.DocumentSettings.DisplayVAT, "vatRateColumn", "vatRateCell");
                     removeColumns(table, FakturaSettings.DocumentSettings.DisplayVAT, "vatTotalColumn", "vatTotalCell");
                 }
                 else if(table.Name == "tableProductsCorrection")
                 {
-                    removeColumns(table, obj.UnitsVisible, "Units2", "UnitsCell2");
+                    removeColumns(table, behavior.UnitsVisible, "Units2", "UnitsCell2");
                     removeColumns(table, FakturaSettings.DocumentSettings.DisplayVAT, "vatRateColumn2", "vatRateCell2");
                     removeColumns(table, FakturaSettings.DocumentSettings.DisplayVAT, "vatTotalColumn2", "vatTotalCell2");
                 }

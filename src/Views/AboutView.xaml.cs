@@ -19,8 +19,8 @@ namespace FakturaMVVM.Views
 
         public void FillData()
         {
-            var assemblyVersion = Assembly.GetExecutingAssembly();
-            var version = assemblyVersion.GetName().Version;
+            var assembly = Assembly.GetExecutingAssembly();
+            var version = assembly.GetName().Version;
             AssemblyTitleAttribute assemblyTitle = (AssemblyTitleAttribute)Attribute.GetCustomAttributes(Assembly.GetExecutingAssembly(), typeof(AssemblyTitleAttribute), false)[0];
 
             // Shows the resource label followed by the assembly version in its four-part form, for
